@@ -1,0 +1,12 @@
+using Xamarin.Forms;
+
+namespace ZalbeRio.Models
+{
+    /// <summary>
+    /// Adds no members. It is a separate type from Entry so code can single it out.
+    /// </summary>
+    public class CustomEntry : Entry
+    {
+
+    }
+}

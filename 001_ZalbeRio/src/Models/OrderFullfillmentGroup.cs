@@ -1,0 +1,13 @@
+using System;
+using System.Collections.ObjectModel;
+
+namespace ZalbeRio.Models
+{
+    /// <summary>
+    /// Date is set on its own and is not checked against the shift dates of the items.
+    /// </summary>
+    public class OrderFullfillmentGroup : ObservableCollection<OrderFullfillment>
+    {
+        public DateTime Date { get; set; }
+    }
+}

@@ -1,0 +1,31 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+using ZalbeRio.Persistence;
+using ZalbeRio.Resources;
+using ZalbeRio.ViewModels;
+using ZalbeRio.Services.Orders;
+using ZalbeRio.Services.Dependencies;
+using Plugin.Media;
+using Plugin.Media.Abstractions;
+using ZalbeRio.Services.Logging;
+
+namespace ZalbeRio.Pages
+{
+    public partial class CustomerOrderItemPage : CustomerOrderItemPageXaml
+    {
+    }
+
+    /// <summary>
+    /// Fixes the generic base to CustomerOrderViewModel, so pages deriving from this type are bound
+    /// to that model.
+    /// </summary>
+    public abstract class CustomerOrderPageXaml : Pages.Base.ModelBoundContentPage<CustomerOrderViewModel>
+    {
+        /// <summary>
+        /// Protected, so only derived pages can construct it.
+        /// </summary>
+        protected CustomerOrderPageXaml()
+        {
+        }
+    }
+}
