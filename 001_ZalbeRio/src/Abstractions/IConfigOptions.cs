@@ -16,5 +16,8 @@ namespace ZalbeRio.Abstractions
         string ApiKey { get; }
         string ScopesBaseUri { get; }
         string RedirectUri { get; }
+        string GraphUri { get; }
+        string GraphTokenUri { get; }
+        string TwilioUri { get; }
     }
 }

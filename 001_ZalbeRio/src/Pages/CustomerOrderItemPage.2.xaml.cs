@@ -9,7 +9,15 @@ namespace ZalbeRio.Pages {
     
     
     public partial class CustomerOrderItemPage : ZalbeRio.Pages.CustomerOrderItemPageXaml {
-        
+
+        internal Image EmployeeImage;
+
+        internal BindablePicker PositionPicker;
+
+        private void __InitComponentRuntime() {
+            this.LoadFromXaml(typeof(CustomerOrderItemPage));
+        }
+
         /// <summary>
         /// Runtime XAML loading takes precedence; the hand-built tree below is used only when
         /// neither the resource loader nor a XAML file provider supplies content.

@@ -1,13 +1,8 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using ZalbeRio.Persistence;
-using ZalbeRio.Resources;
 using ZalbeRio.ViewModels;
-using ZalbeRio.Services.Orders;
-using ZalbeRio.Services.Dependencies;
 using Plugin.Media;
 using Plugin.Media.Abstractions;
-using ZalbeRio.Services.Logging;
 
 namespace ZalbeRio.Pages
 {

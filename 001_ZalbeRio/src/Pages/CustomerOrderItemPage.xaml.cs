@@ -1,4 +1,3 @@
-using ZalbeRio.Utils;
 using ZalbeRio.ViewModels;
 using System;
 using Xamarin.Forms;

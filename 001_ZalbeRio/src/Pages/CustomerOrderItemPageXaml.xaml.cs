@@ -1,6 +1,5 @@
 using ZalbeRio.Extensions;
 using ZalbeRio.Models;
-using ZalbeRio.Solvers;
 using ZalbeRio.ViewModels;
 using Xamarin.Forms;
 

@@ -26,7 +26,7 @@ namespace ZalbeRio.Pages {
 			// Handle call to SnapChef
 			ToolbarItems.Add(
 				new ToolbarItem("Call SnapChef", "phone_white.png", async () => {
-					await PhoneUtils.CallSnapChef();
+					await PhoneUtils.CallRenreFen();
 				}, ToolbarItemOrder.Default));
 		}
 	}

@@ -5,7 +5,6 @@ using Xamarin.Forms.Xaml;
 using ZalbeRio.ViewModels;
 using ZalbeRio.Abstractions;
 using Plugin.FirebasePushNotification;
-using ZalbeRio.Helpers;
 using Xamarin.Essentials;
 
 

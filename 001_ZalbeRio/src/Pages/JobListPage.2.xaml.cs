@@ -2,14 +2,10 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using ZalbeRio.Models;
 using ZalbeRio.Abstractions;
-using ZalbeRio.Utils;
 using ZalbeRio.ViewModels;
 using ZalbeRio.Views;
-using ZalbeRio.Resources;
 using ZalbeRio.Pages.Base;
 using ZalbeRio.Localization;
-using ZalbeRio.Connectivity;
-using ZalbeRio.Notifications;
 
 namespace ZalbeRio.Pages
 {

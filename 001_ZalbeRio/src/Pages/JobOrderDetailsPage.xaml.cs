@@ -11,6 +11,7 @@ using ZalbeRio.Localization;
 using Plugin.Permissions.Abstractions;
 using Plugin.Permissions;
 using Xamarin.Forms.Maps;
+using Position = Xamarin.Forms.Maps.Position;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -49,7 +50,7 @@ namespace ZalbeRio.Pages
         /// Address fields are rewritten on the order and its combined items before the view model
         /// is created, so the view model sees the rewritten values.
         /// </summary>
-        public JobOrderDetailsPage(JobOrder jobOrder, bool hasLocationPermission, bool hasDriverApp)
+        public JobOrderDetailsPage(JobOrder jobOrder, bool hasLocationPermission, bool hasDriverApp = false)
         {
             this.jobOrder = jobOrder;
 

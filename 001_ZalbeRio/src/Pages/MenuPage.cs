@@ -4,6 +4,7 @@ using System.Reflection;
 using Xamarin.Forms;
 using ZalbeRio.Pages.Base;
 using ZalbeRio.ViewModels;
+using MenuItem = ZalbeRio.Models.MenuItem;
 
 namespace ZalbeRio.Pages
 {

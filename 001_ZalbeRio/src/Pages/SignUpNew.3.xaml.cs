@@ -5,6 +5,14 @@ namespace ZalbeRio.Pages
 {
     public partial class SignUpNew : ContentPage
     {
+        private ScrollView scrollView;
+        private Frame EmailFrame, NumberFrame, VerificationPhoneFrame, PasswordFrame, PasswordReqFrame, ConfirmPasswordFrame, CustNoFrame, FranchiseFrame, CCFrame;
+        private CustomEntry EmailButton, PhoneButton, VerificationPhoneEntry, PasswordButton, ConfirmPasswordButton, GivenName, Surname, CustNo;
+        private Button CodeNoSendButton, VerifyPhButton, ReSendPhButton, CreateCustButton, CancelCustButton, CreateEmpButton, CancelEmpButton;
+        private Label passwordRequirementsLabel, GotoSignInCustLabel, Gotosigninemp;
+        private CustomPicker Role, FCenter, CCenter;
+        private ActivityIndicator activityIndicator;
+
         /// <summary>
         /// Builds the page in code; customer and employee controls share grid rows 9-12, toggled by
         /// IsVisible.

@@ -1,9 +1,7 @@
 using System;
 
-using ZalbeRio.Constants;
 using ZalbeRio.Extensions;
 using ZalbeRio.Models;
-using ZalbeRio.Persistance;
 using ZalbeRio.Services;
 
 using ZalbeRio.ViewModels;

@@ -1,10 +1,7 @@
-using ZalbeRio.Model;
 using ZalbeRio.Views;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using ZalbeRio.Styles;
-using ZalbeRio.Messages;
-using ZalbeRio.ViewModel;
 using Xamarin.Essentials;
 
 namespace ZalbeRio.Pages

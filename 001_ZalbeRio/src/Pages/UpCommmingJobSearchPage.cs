@@ -14,6 +14,19 @@ namespace ZalbeRio.Pages
 {
     public partial class UpCommmingJobSearchPage : UpCommmingJobSearchPageXaml
     {
+        private AutoHeightListView ArbeitsEinträgeList;
+
+        /// <summary>
+        /// Builds each row through the page's own LoadDataTemplate.
+        /// </summary>
+        private sealed class JobTemplateLoader
+        {
+            internal object[] parentValues;
+            internal UpCommmingJobSearchPage root;
+
+            internal object LoadDataTemplate() => root.LoadDataTemplate();
+        }
+
         /// <summary>
         /// Builds the page in code; spinner is added after the scroll view so it draws on top,
         /// centred.

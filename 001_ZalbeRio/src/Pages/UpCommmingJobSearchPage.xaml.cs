@@ -3,9 +3,7 @@ using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using ZalbeRio.Models;
-using ZalbeRio.Resx;
 using ZalbeRio.ViewModels;
-using static ZalbeRio.DataHandlingServices;
 using ZalbeRio.Views;
 using ZalbeRio.Services;
 

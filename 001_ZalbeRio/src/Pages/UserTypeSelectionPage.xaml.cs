@@ -1,6 +1,5 @@
 using ZalbeRio.ViewModels;
 using ZalbeRio.Models;
-using ZalbeRio.Controls;
 using Xamarin.Forms;
 
 namespace ZalbeRio.Pages

@@ -315,10 +315,7 @@ namespace ZalbeRio.Services
         {
             return await SendAsync<LeaveRequestResponse>("Leave/LeaveRequest/Create", HttpMethod.Post, leaveRequest, (string content, LeaveRequestResponse r) =>
             {
-                // Assigning to r only rebinds the lambda parameter. The deserialized object is not
-                // passed back, so the caller gets whatever SendAsync built without this callback's
-                // data.
-                r = JsonConvert.DeserializeObject<LeaveRequestResponse>(content);
+                r.res = JsonConvert.DeserializeObject<LeaveRequestResponse>(content).res;
             });
         }
 

@@ -62,7 +62,7 @@ namespace ZalbeRio.Services
             return null;
         }
 
-        protected async Task<T> SendAsync<T>(string uri, HttpMethod method, object content, Action<string, T> successAction, Action<string, HttpResponseMessage> errorAction) where T : HttpResponse, new()
+        protected async Task<T> SendAsync<T>(string uri, HttpMethod method, object content = null, Action<string, T> successAction = null, Action<string, HttpResponseMessage> errorAction = null) where T : HttpResponse, new()
         {
             return await this.connectivityService.ExecuteIfConnected(async () =>
             {

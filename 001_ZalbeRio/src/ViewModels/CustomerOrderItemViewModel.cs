@@ -5,7 +5,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using Microsoft.AppCenter.Analytics;
 using ZalbeRio.Abstractions;
-using ZalbeRio.Constants;
 using ZalbeRio.Localization;
 using ZalbeRio.Models;
 using ZalbeRio.Pages;

@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 using Microsoft.AppCenter.Analytics;
 using Newtonsoft.Json;
 using ZalbeRio.Abstractions;
-using ZalbeRio.Constants;
 using ZalbeRio.Localization;
 using ZalbeRio.Models;
 using ZalbeRio.Pages;

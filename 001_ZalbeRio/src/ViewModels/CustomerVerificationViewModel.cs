@@ -1,6 +1,5 @@
 using Microsoft.AppCenter.Analytics;
 using ZalbeRio.Abstractions;
-using ZalbeRio.Constants;
 using ZalbeRio.Localization;
 using ZalbeRio.Models;
 using ZalbeRio.Pages;

@@ -151,7 +151,7 @@ namespace ZalbeRio.ViewModels
         public bool IsDriverApp
         {
             get { return isDriverApp; }
-            set { isDriverApp = value; OnPropertyChanged("isDriverApp"); }
+            set { isDriverApp = value; OnPropertyChanged(nameof(IsDriverApp)); }
         }
 
         public bool HasOverdueTimeslips
@@ -218,7 +218,7 @@ namespace ZalbeRio.ViewModels
             set
             {
                 deviceToken = value;
-                OnPropertyChanged(nameof(deviceToken));
+                OnPropertyChanged(nameof(DeviceToken));
 
             }
         }

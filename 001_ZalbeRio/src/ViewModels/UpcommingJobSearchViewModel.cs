@@ -53,9 +53,7 @@ namespace ZalbeRio.ViewModels
             set
             {
                 isDriverApp = value;
-                // The event is raised with the field name in lower case, so a binding to
-                // IsDriverApp is not told of the change by this call.
-                OnPropertyChanged("isDriverApp");
+                OnPropertyChanged(nameof(IsDriverApp));
             }
         }
 

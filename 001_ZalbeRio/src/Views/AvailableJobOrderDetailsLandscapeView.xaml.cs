@@ -5,6 +5,7 @@ using ZalbeRio.ViewModels;
 using ZalbeRio.Views;
 using Microsoft.AppCenter.Crashes;
 using Xamarin.Forms.Maps;
+using Position = Xamarin.Forms.Maps.Position;
 using ZalbeRio.Models;
 
 namespace ZalbeRio.Views

@@ -1,5 +1,6 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Maps;
+using Position = Xamarin.Forms.Maps.Position;
 using Xamarin.Forms.Xaml;
 using ZalbeRio.Models;
 using ZalbeRio.ViewModels;

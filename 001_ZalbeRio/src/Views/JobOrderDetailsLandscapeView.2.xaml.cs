@@ -1,4 +1,3 @@
-using ZalbeRio.Models.Objects;
 using Twilio.Clients;
 using Twilio.Exceptions;
 using Twilio.Rest.Api.V2010.Account;
@@ -7,10 +6,6 @@ using Twilio.TwiML.Voice;
 using Twilio.Types;
 using Xamarin.Essentials;
 using Microsoft.AppCenter.Crashes;
-using ZalbeRio.Models.Services;
-using ZalbeRio.Models.Responses;
-using ZalbeRio.Models.Objects.RequestObjects;
-using ZalbeRio.Models.Utility;
 using Xamarin.Forms;
 using ZalbeRio.Models;
 using Xamarin.Forms.Maps;
@@ -21,6 +16,8 @@ namespace ZalbeRio.Views
 {
     public partial class JobOrderDetailsLandscapeView : ContentView
     {
+        private Xamarin.Forms.Maps.Map CustomerMap;
+        private ListView ArbeitsEinträgeList;
 
         public JobOrderDetailsLandscapeView ()
         {

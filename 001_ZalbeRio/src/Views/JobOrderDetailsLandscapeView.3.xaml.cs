@@ -9,8 +9,11 @@ namespace ZalbeRio.Views
 
     public partial class JobOrderDetailsLandscapeView : global::Xamarin.Forms.ContentView
     {
-        private sealed partial class JobOrderCellTemplate
+        private sealed partial class CombineItemTemplateLoader
         {
+            internal object[] parentValues;
+            internal JobOrderDetailsLandscapeView root;
+
             /// <summary>
             /// Builds one list cell: a thin separator, a two-column caption/value grid, then the
             /// two direction buttons stacked vertically. This runs once per created cell, so every

@@ -2,12 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
-using ZalbeRio.Data;
 using ZalbeRio.Models;
 using ZalbeRio.Services;
 using ZalbeRio.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Maps;
+using Position = Xamarin.Forms.Maps.Position;
 using Map = Xamarin.Forms.Maps.Map;
 
 namespace ZalbeRio.Views

@@ -18,11 +18,6 @@ namespace ZalbeRio.Views
         /// </summary>
         private ListView ArbeitsEinträgeList;
 
-        public JobOrderDetailsPortraitView()
-        {
-            InitializeComponent();
-        }
-
         /// <summary>
         /// Builds both layouts up front; the HasDriverApp binding shows exactly one, so worker and
         /// driver content never appear together.

@@ -5,8 +5,11 @@ namespace ZalbeRio.Views
 {
     public partial class JobOrderDetailsPortraitView : ContentView
     {
-        private sealed partial class aa
+        private sealed partial class CombineItemTemplate
         {
+            internal object[] parentValues;
+            internal JobOrderDetailsPortraitView root;
+
             internal object LoadDataTemplate()
             {
                 var cell = new ViewCell { IsEnabled = true };

@@ -1,0 +1,6 @@
+namespace ZalbeRio.Abstractions
+{
+    public interface IAuthorizationService
+    {
+    }
+}
