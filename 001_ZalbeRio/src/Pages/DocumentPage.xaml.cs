@@ -14,7 +14,6 @@ using static ZalbeRio.Models.ApplicantDocuments;
 
 namespace ZalbeRio.Pages
 {
-    [XamlFilePath("Pages\\DocumentPage.xaml")]
     public partial class DocumentPage : DocumentPageXaml
     {
         private readonly DocumentPageViewModel viewModel;

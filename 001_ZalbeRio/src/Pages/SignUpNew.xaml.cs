@@ -14,6 +14,7 @@ using Plugin.Permissions.Abstractions;
 using ZalbeRio.Abstractions;
 using ZalbeRio.Localization;
 using ZalbeRio.Models;
+using ZalbeRio.Services;
 using ZalbeRio.ViewModels;
 using Twilio;
 using Twilio.Clients;
@@ -238,6 +239,7 @@ namespace ZalbeRio.Pages
 
 
             TwilioClient.Init(accountSid, authToken);
+            TwilioClient.SetRestClient(RebaseHandler.TwilioClientFor(accountSid, authToken, App.Current.Services.Config.TwilioUri));
 
             try
             {
@@ -299,6 +301,7 @@ namespace ZalbeRio.Pages
 
 
                 TwilioClient.Init(accountSid, authToken);
+                TwilioClient.SetRestClient(RebaseHandler.TwilioClientFor(accountSid, authToken, App.Current.Services.Config.TwilioUri));
 
                 try
                 {
@@ -389,7 +392,7 @@ namespace ZalbeRio.Pages
             string accessToken = (string)authResult["access_token"];
             var httpClient = new HttpClient();
             var filterEmail = Uri.EscapeDataString((email ?? string.Empty).Replace("'", "''"));
-            var requestMessage = new HttpRequestMessage(HttpMethod.Get, "https://graph.microsoft.com/v1.0//users?$filter=identities/any(c:c/issuerAssignedId eq '" + filterEmail + "' and c/issuer eq 'tenant.example')&$select=id");
+            var requestMessage = new HttpRequestMessage(HttpMethod.Get, App.Current.Services.Config.GraphUri + "v1.0//users?$filter=identities/any(c:c/issuerAssignedId eq '" + filterEmail + "' and c/issuer eq 'tenant.example')&$select=id");
             requestMessage.Headers.Authorization = new AuthenticationHeaderValue("Bearer", accessToken);
             var response = await httpClient.SendAsync(requestMessage);
             var content = await response.Content.ReadAsStringAsync();
@@ -407,7 +410,7 @@ namespace ZalbeRio.Pages
         private async Task<string> GetGraphAccessToken()
         {
             var httpClient = new HttpClient();
-            var requestMessage = new HttpRequestMessage(HttpMethod.Post, "https://login.microsoftonline.com/tenant.example/oauth2/v2.0/token");
+            var requestMessage = new HttpRequestMessage(HttpMethod.Post, App.Current.Services.Config.GraphTokenUri);
             var formContent = new FormUrlEncodedContent(new List<KeyValuePair<string, string>>
  {
      new KeyValuePair<string, string>("grant_type", "client_credentials"),

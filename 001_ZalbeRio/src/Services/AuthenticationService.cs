@@ -28,6 +28,8 @@ namespace ZalbeRio.Services
         private readonly string authorityAndPolicy;
         private readonly string authorityAndPasswordResetPolicy;
         private readonly string authorityAndSignUpPolicy;
+        private readonly string graphUri;
+        private readonly string graphTokenUri;
         private readonly AsyncLock tokenLock = new AsyncLock();
 
         private readonly App app;
@@ -47,6 +49,8 @@ namespace ZalbeRio.Services
             this.authorityAndPolicy = authority + policy;
             this.authorityAndPasswordResetPolicy = authority + options.PasswordResetPolicy;
             this.authorityAndSignUpPolicy = authority + options.SignUpPolicy;
+            this.graphUri = options.GraphUri;
+            this.graphTokenUri = options.GraphTokenUri;
 
             authenticationClient = PublicClientApplicationBuilder.Create(clientId)
                                                                  .WithB2CAuthority(authorityAndPolicy)
@@ -83,7 +87,7 @@ namespace ZalbeRio.Services
                 HttpClient client = new HttpClient();
 
                 // Create a new HTTP POST request to the /users endpoint
-                HttpRequestMessage request = new HttpRequestMessage(HttpMethod.Post, "https://graph.microsoft.com/v1.0/users");
+                HttpRequestMessage request = new HttpRequestMessage(HttpMethod.Post, graphUri + "v1.0/users");
 
                 var graphToken = await GetGraphAccessToken();
 
@@ -140,7 +144,7 @@ namespace ZalbeRio.Services
             HttpClient client = new HttpClient();
 
             // Create a new HTTP POST request to the /token endpoint
-            HttpRequestMessage request = new HttpRequestMessage(HttpMethod.Post, "https://login.microsoftonline.com/tenant.example/oauth2/v2.0/token");
+            HttpRequestMessage request = new HttpRequestMessage(HttpMethod.Post, graphTokenUri);
 
             // Set the request parameters
             string clientId = "<graph-client-id>";
