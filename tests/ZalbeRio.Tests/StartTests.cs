@@ -1,0 +1,20 @@
+namespace ZalbeRio.Tests
+{
+    public class StartTests
+    {
+        [Fact]
+        public void AppStartsOnTheSignInPageAndCancelLeadsHome()
+        {
+            using var session = new AppSession();
+            Assert.Contains("title bar: Sign in", session.Screen);
+
+            var screen = session.Run("tap Cancel");
+            Assert.Contains("Could not log in with current user.", screen);
+
+            screen = session.Run("answer OK");
+            Assert.Contains("Button \"Sign Up\"", screen);
+            Assert.Contains("Button \"Sign In\"", screen);
+            Assert.Empty(session.Phone.Crashes);
+        }
+    }
+}
