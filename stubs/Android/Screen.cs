@@ -604,7 +604,7 @@ namespace ZalbeRio.Stubs.Headless
                 case TableView table:
                     return "TableView" + Flags(table);
                 case Image image:
-                    return image.GestureRecognizers.Count > 0 ? "Image " + Q(MainText(image)) + Flags(image) : null;
+                    return image.GestureRecognizers.Count > 0 ? "Image " + Q(MainText(image)) + Flags(image) : image.Source is StreamImageSource ? "Image (picture)" + Flags(image) : null;
                 case View view when view.GestureRecognizers.Count > 0:
                     return view.GetType().Name + Flags(view);
                 default:
@@ -691,13 +691,15 @@ namespace ZalbeRio.Stubs.Headless
         private List<Target> Targets()
         {
             var chain = Expand(this.TopPage, false).ToList();
-            var targets = ToolbarItems(chain).Select(t => new Target { Element = t }).ToList();
+            var flyout = chain.OfType<FlyoutPage>().FirstOrDefault();
+
+            // An open menu lies over the toolbar.
+            var targets = (flyout != null && flyout.IsPresented ? new List<ToolbarItem>() : ToolbarItems(chain)).Select(t => new Target { Element = t }).ToList();
             if (chain.Count == 0)
             {
                 return targets;
             }
 
-            var flyout = chain.OfType<FlyoutPage>().FirstOrDefault();
             var root = flyout != null && flyout.IsPresented ? flyout.Flyout : chain.Last();
             foreach (var element in Walk(root))
             {
@@ -1080,6 +1082,20 @@ namespace ZalbeRio.Stubs.Headless
             var check = (CheckBox)control;
             ((IElementController)check).SetValueFromRenderer(CheckBox.IsCheckedProperty, !check.IsChecked);
             return "check box is now " + (check.IsChecked ? "checked" : "unchecked");
+        }
+
+        /// <summary>Swipes a list down from its top: with pull to refresh on, Android's swipe-refresh layout starts the list's refresh.</summary>
+        public string Pull(string query)
+        {
+            this.NoDialog();
+            var list = string.IsNullOrEmpty(query) ? this.Find<ListView>("0") : this.Find<ListView>(query);
+            if (!list.IsPullToRefreshEnabled || !list.RefreshAllowed || !IsEnabledOnScreen(list))
+            {
+                return "the list does not refresh (nothing happens)";
+            }
+
+            ((IListViewController)list).SendRefreshing();
+            return "pulled the list down to refresh";
         }
 
         public string Menu()

@@ -181,6 +181,8 @@ namespace ZalbeRio.Device
                     return OnScreen().SetTime(string.Join(" ", rest.Take(rest.Count - 1)), time);
                 case "toggle":
                     return OnScreen().Toggle(Need(all, "toggle FIELD"));
+                case "pull":
+                    return OnScreen().Pull(all);
                 case "menu":
                     return OnScreen().Menu();
                 case "answer":

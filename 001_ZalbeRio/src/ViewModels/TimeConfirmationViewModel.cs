@@ -90,7 +90,7 @@ namespace ZalbeRio.ViewModels
             get
             {
                 // round to nearest 15 minutes.
-                return Math.Round((timeOut.TotalHours - timeIn.TotalHours) * 4, MidpointRounding.ToEven) / 4;
+                return Math.Round(WorkedHours * 4, MidpointRounding.ToEven) / 4;
             }
         }
 
@@ -100,9 +100,12 @@ namespace ZalbeRio.ViewModels
             get
             {
                 // round to nearest 15 minutes.
-                return Math.Round((timeOut.TotalHours - timeIn.TotalHours - BreakDuration) * 4, MidpointRounding.ToEven) / 4;
+                return Math.Round((WorkedHours - BreakDuration) * 4, MidpointRounding.ToEven) / 4;
             }
         }
+
+        // Clock-in to clock-out on the dates Send stores, so a shift past midnight counts forward.
+        double WorkedHours => ((orderFullfillment.TimeOut ?? orderFullfillment.ShiftEnd)?.Date + timeOut - ((orderFullfillment.TimeIn ?? orderFullfillment.ShiftStart)?.Date + timeIn))?.TotalHours ?? 0;
 
         // [Optional] Comments property has a public getter and setter.
         public string Comments

@@ -68,6 +68,9 @@ namespace ZalbeRio.Views
                     return;
                 }
             }
+
+            // A value no item holds (a cleared form) shows no selection.
+            SelectedIndex = -1;
         }
     }
 }

@@ -37,16 +37,21 @@ namespace ZalbeRio.Views
                 return;
             }
 
-            if (!IsVisible)
+            // Posted, because the change may come while the page walks its toolbar items (handing
+            // on its binding context).
+            Device.BeginInvokeOnMainThread(() =>
             {
-                var context = BindingContext;
-                page.ToolbarItems.Remove(this);
-                BindingContext = context;
-            }
-            else if (!page.ToolbarItems.Contains(this))
-            {
-                page.ToolbarItems.Add(this);
-            }
+                if (!IsVisible)
+                {
+                    var context = BindingContext;
+                    page.ToolbarItems.Remove(this);
+                    BindingContext = context;
+                }
+                else if (!page.ToolbarItems.Contains(this))
+                {
+                    page.ToolbarItems.Add(this);
+                }
+            });
         }
     }
 }
