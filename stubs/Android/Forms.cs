@@ -121,10 +121,13 @@ namespace Xamarin.Forms.Platform.Android
                 this.paused = false;
                 this.application?.SendResume();
             }
+
+            this.Screen?.Resume();
         }
 
         protected override void OnPause()
         {
+            this.Screen?.Pause();
             if (this.application != null)
             {
                 this.paused = true;

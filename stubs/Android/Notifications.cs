@@ -95,6 +95,12 @@ namespace Android.App
                 return;
             }
 
+            var icon = AppResources.Name(notification.SmallIcon);
+            if (icon == null || !(icon.StartsWith("drawable/", StringComparison.Ordinal) || icon.StartsWith("mipmap/", StringComparison.Ordinal)))
+            {
+                throw new ArgumentException("Invalid notification (no valid small icon): " + notification.SmallIcon);
+            }
+
             this.Cancel(id);
             this.shown.Insert(0, new KeyValuePair<int, Notification>(id, notification));
         }
@@ -305,10 +311,10 @@ namespace AndroidX.Core.Content
 {
     public static class ContextCompat
     {
-        /// <summary>The app's colour resources are not in the repository: every colour id gives the same opaque blue.</summary>
+        /// <summary>The app's colour resource with this id; an id the app lacks throws Resources.NotFoundException.</summary>
         public static int GetColor(Android.Content.Context context, int id)
         {
-            return unchecked((int)0xFF1976D2);
+            return AppResources.GetColor(id);
         }
     }
 }

@@ -75,6 +75,7 @@ namespace ZalbeRio.Stubs.Headless
         private bool syncing;
         private bool dirty;
         private bool detached;
+        private bool paused;
         private VisualElement focused;
 
         public Screen(Application app)
@@ -126,10 +127,29 @@ namespace ZalbeRio.Stubs.Headless
 
         // ---------- what a renderer does: attach, appear, disappear, lay out ----------
 
+        /// <summary>The activity pauses: the pages on screen disappear, as Forms' fragments do by default (SendDisappearingEventOnPause).</summary>
+        public void Pause()
+        {
+            this.paused = true;
+            foreach (var page in Enumerable.Reverse(this.attached))
+            {
+                page.SendDisappearing();
+            }
+
+            this.attached.Clear();
+        }
+
+        /// <summary>The activity resumes: the pages on screen appear again (SendAppearingEventOnResume).</summary>
+        public void Resume()
+        {
+            this.paused = false;
+            this.Sync();
+        }
+
         /// <summary>Brings the pages on screen in line with the app: the ones that joined appear, the ones that left disappear.</summary>
         public void Sync()
         {
-            if (this.detached)
+            if (this.detached || this.paused)
             {
                 return;
             }

@@ -11,6 +11,7 @@ using System.Text.Json;
 using System.Text.RegularExpressions;
 using System.Threading;
 using System.Threading.Tasks;
+using System.Xml.Linq;
 using Android.App;
 using Android.Content.PM;
 using Android.Views;
@@ -44,6 +45,7 @@ namespace ZalbeRio.Device
         public void Start()
         {
             Handset.Reset();
+            Handset.BuildString = VersionCode();
             Handset.Opened += this.OnOpened;
             Handset.Log = this.OnLog;
             this.outer = SynchronizationContext.Current;
@@ -444,6 +446,13 @@ namespace ZalbeRio.Device
             }
 
             Screen.Current?.Sync();
+        }
+
+        /// <summary>The installed app's version code (Essentials' AppInfo.BuildString), from its manifest in the app's folder.</summary>
+        private static string VersionCode()
+        {
+            var manifest = XDocument.Load(Path.Combine(AppContext.BaseDirectory, "AndroidManifest.xml"));
+            return manifest.Root.Attribute(XName.Get("versionCode", "http://schemas.android.com/apk/res/android"))?.Value;
         }
 
         /// <summary>The app's assemblies: the ones built against Android, in the app's folder.</summary>

@@ -149,7 +149,7 @@ namespace ZalbeRio.Droid.AndroidServices
             {
                 intent.PutExtra(key, data[key]);
             }
-            var pendingIntent = PendingIntent.GetActivity(this, 0, intent, PendingIntentFlags.Mutable);
+            var pendingIntent = PendingIntent.GetActivity(this, 0, intent, PendingIntentFlags.UpdateCurrent | PendingIntentFlags.Mutable);
 
             var notificationBuilder = new AndroidX.Core.App.NotificationCompat.Builder(this, "snapMiscChannel")
                                         .SetContentIntent(pendingIntent)

@@ -16,9 +16,9 @@ namespace ZalbeRio.Droid.Services
         public void SendTimeConfirmationOverdue(OrderFullfillment orderFullfillment)
         {
             var extras = new Bundle();
-            // This value differs from the push event "timeConfirmationsOverdue", so code reading
-            // eventType sees two distinct strings.
-            extras.PutString("eventType", "orderTimeConfirmationsOverdue");
+            // The same value as the push event "timeConfirmationsOverdue", which the customer
+            // dashboard reads to open the time confirmations.
+            extras.PutString("eventType", "timeConfirmationsOverdue");
             extras.PutString("orderId", orderFullfillment.OrderId.ToString());
 
             var intent = new Intent(global::Android.App.Application.Context, typeof(MainActivity));
