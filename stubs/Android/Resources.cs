@@ -33,7 +33,7 @@ namespace ZalbeRio.Stubs.Headless
                 return null;
             }
 
-            // Lines such as "int color notification_color 0x7f060201".
+            // Lines such as "int color notification_color 0x7f050301".
             return File.ReadLines(file).Select(line => line.Split(' ')).Where(p => p.Length == 4 && p[0] == "int" && Convert.ToInt32(p[3], 16) == id)
                 .Select(p => p[1] + "/" + p[2]).FirstOrDefault();
         }
