@@ -93,14 +93,13 @@ namespace Xamarin.Forms.Platform.Android
 
         internal Screen Screen { get; private set; }
 
-        /// <summary>Shows the app: it becomes Application.Current, its MainPage goes on screen, and OnStart follows the activity's start.</summary>
+        /// <summary>Shows the app: it becomes Application.Current, OnStart follows the activity's start, and its MainPage goes on screen (appears) once the activity resumes, as a renderer attaches to the window.</summary>
         protected void LoadApplication(Application application)
         {
             this.application = application ?? throw new ArgumentNullException(nameof(application));
             Application.Current = application;
             this.Screen?.Detach();
             this.Screen = new Screen(application);
-            this.Screen.Sync();
         }
 
         protected override void OnStart()
@@ -116,6 +115,7 @@ namespace Xamarin.Forms.Platform.Android
         protected override void OnResume()
         {
             base.OnResume();
+            this.Screen?.Sync();
             if (this.paused)
             {
                 this.paused = false;
