@@ -399,15 +399,14 @@ namespace ZalbeRio.Pages
         private async Task<bool> OnSubmitCust2()
         {
 
-            // The account is created first, and onboarding runs only when its result is not null.
-            // Any non-null text counts as success.
+            // The account is created first, and onboarding runs only when it was created.
             string result1 = await OnSubmitCus();
             string result2 = CustNo.Text;
             string email = EmailButton.Text.Trim();
              // The same customer number that GoToSignUp already parsed, so it is a valid long by
              // this point.
              long id1 = Convert.ToInt64(result2);
-            if (result1 != null)
+            if (result1 == "Created")
             {
                 CustomerOnBoardRequest cus = new CustomerOnBoardRequest()
                 {

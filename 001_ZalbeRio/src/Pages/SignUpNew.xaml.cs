@@ -235,7 +235,7 @@ namespace ZalbeRio.Pages
             var authToken = "<TWILIO_AUTH_TOKEN>";
             var phoneNumber = PhoneButton.Text;
 
-            var phoneNo = "+1" + new string(phoneNumber.Where(char.IsDigit).ToArray());
+            var phoneNo = "+" + new string(phoneNumber.Where(char.IsDigit).ToArray());
 
 
             TwilioClient.Init(accountSid, authToken);
@@ -292,7 +292,7 @@ namespace ZalbeRio.Pages
             var phoneNumber = PhoneButton.Text;
             var verificationCode = VerificationPhoneEntry.Text;
 
-            phoneNumber = "+1" + new string(phoneNumber.Where(char.IsDigit).ToArray());
+            phoneNumber = "+" + new string(phoneNumber.Where(char.IsDigit).ToArray());
 
             if (!string.IsNullOrWhiteSpace(phoneNumber) && !string.IsNullOrWhiteSpace(verificationCode))
             {

@@ -91,6 +91,7 @@ namespace ZalbeRio.Services
             this.LastName = null;
             this.Id = Guid.Empty;
             this.UserType = null;
+            this.EmployeeSelf = null;
         }
     }
 }
