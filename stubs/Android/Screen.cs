@@ -749,14 +749,14 @@ namespace ZalbeRio.Stubs.Headless
             return texts.Any(t => t.IndexOf(query, StringComparison.OrdinalIgnoreCase) >= 0);
         }
 
-        /// <summary>Exact names first, then partial ones; among those, what reacts to a tap before plain text.</summary>
+        /// <summary>Exact names first, then partial ones; among those, what reacts to a tap before plain text, and a view in a row before the whole row (a finger lands on the button).</summary>
         private Target FindTappable(string query)
         {
             var targets = this.Targets();
             foreach (var match in new Func<Target, string, bool>[] { IsExact, IsPartial })
             {
                 var hits = targets.Where(t => match(t, query)).ToList();
-                var hit = hits.FirstOrDefault(Reacts) ?? hits.FirstOrDefault();
+                var hit = hits.FirstOrDefault(t => Reacts(t) && !(t.Element is Cell)) ?? hits.FirstOrDefault(Reacts) ?? hits.FirstOrDefault();
                 if (hit != null)
                 {
                     return hit;

@@ -539,7 +539,8 @@ namespace ZalbeRio.Server
         }
 
         /// <summary>
-        /// A driver's leg: taking the worker from home to the site (outbound) or back (return).
+        /// A driver's leg: taking the worker from home to the site (outbound) or back (return). The pickup
+        /// address is the worker's own stop on both legs (the app makes it the return's drop-off).
         /// </summary>
         public JobOrder Leg(ShiftRecord s, bool isReturn)
         {
@@ -550,7 +551,7 @@ namespace ZalbeRio.Server
             job.IsReturn = isReturn;
             job.IsPickupAddress = true;
             job.IsPickorReturn = isReturn;
-            job.PickupAddress = isReturn ? site : home;
+            job.PickupAddress = home;
             job.DropoffAddress = isReturn ? home : site;
             job.TripFrom = isReturn ? job.CustomerName : job.EmployeeName;
             job.TripTo = isReturn ? job.EmployeeName : job.CustomerName;
