@@ -281,9 +281,8 @@ namespace ZalbeRio.ViewModels
             });
             StartTripCommond = new Command(async () =>
             {
-                // new Guid() is Guid.Empty, and that value is what both driver calls in this
-                // command send.
-                Guid newId = new Guid();
+                // Both driver calls in this command punch the next job's trip.
+                Guid newId = NextJob.Id;
 
                 if (!isStartTrip)
                 {
@@ -772,7 +771,7 @@ namespace ZalbeRio.ViewModels
                                     DriverPunchoutTime = nextJobss.DriverPuncOutTime,
                                     DriverPuncInTime = nextJobss.DriverPuncInTime,
                                     TripFrom = nextJobss.TripFrom,
-                                    TripTo = nextJobs.TripTo,
+                                    TripTo = nextJobss.TripTo,
                                     DriverNotesfrom = nextJobss.DriverNotesFrom,
                                     DriverNotesTo = nextJobss.DriverNotesTo,
                                     bgcolour = nextJobss.IsReturn ? (nextJobss.DriverReturnPunchedOut == false ? "White" : "LightGray") : (nextJobss.DriverPunchedOut == false ? "White" : "LightGray"),
@@ -1145,8 +1144,8 @@ namespace ZalbeRio.ViewModels
                     else
                     {
 
-                        NextJobList.Where(x => x.Id == Id).FirstOrDefault().DriverPunchedIn = true;
-                        NextJobList.Where(x => x.Id == Id).FirstOrDefault().DriverPuncInTime = result.DateTime;
+                        NextJobList.Where(x => x.Id == Id).FirstOrDefault().DriverPunchedOut = true;
+                        NextJobList.Where(x => x.Id == Id).FirstOrDefault().DriverPunchoutTime = result.DateTime;
                         // After a successful call the list is reloaded from the server. That
                         // replaces the local flag changes made just above.
                         await LoadDriverNextJobAsync();
@@ -1178,8 +1177,8 @@ namespace ZalbeRio.ViewModels
                     }
                     else
                     {
-                        NextJobList.Where(x => x.Id == Id).FirstOrDefault().DriverPunchedOut = true;
-                        NextJobList.Where(x => x.Id == Id).FirstOrDefault().DriverPunchoutTime = result.DateTime;
+                        NextJobList.Where(x => x.Id == Id).FirstOrDefault().DriverPunchedIn = true;
+                        NextJobList.Where(x => x.Id == Id).FirstOrDefault().DriverPuncInTime = result.DateTime;
 
 
                         await LoadDriverNextJobAsync();
@@ -1242,8 +1241,8 @@ namespace ZalbeRio.ViewModels
                             else
                             {
 
-                                NextJobList.Where(x => x.Id == Id).FirstOrDefault().DriverReturnPunchedOut = true;
-                                NextJobList.Where(x => x.Id == Id).FirstOrDefault().DriverReturnPunchoutTime = result.DateTime;
+                                NextJobList.Where(x => x.Id == Id && x.IsReturn == true).FirstOrDefault().DriverReturnPunchedOut = true;
+                                NextJobList.Where(x => x.Id == Id && x.IsReturn == true).FirstOrDefault().DriverReturnPunchoutTime = result.DateTime;
                                 
 
 
@@ -1290,8 +1289,8 @@ namespace ZalbeRio.ViewModels
                             }
                             else
                             {
-                                NextJobList.Where(x => x.Id == Id).FirstOrDefault().DriverPunchedIn = true;
-                                NextJobList.Where(x => x.Id == Id).FirstOrDefault().DriverPuncInTime = result.DateTime;
+                                NextJobList.Where(x => x.Id == Id && x.IsReturn == true).FirstOrDefault().DriverReturnPunchedIn = true;
+                                NextJobList.Where(x => x.Id == Id && x.IsReturn == true).FirstOrDefault().DriverReturnPuncInTime = result.DateTime;
                                
                                 await LoadDriverNextJobAsync();
 

@@ -44,11 +44,12 @@ namespace ZalbeRio.ViewModels
 
         private async void Search(object obj)
         {
-            // The keys "startDate" and "endDate" must match what RootPage reads for the list.
+            // The keys "startDate" and "endDate" must match what RootPage reads for the list. The
+            // server's end date is exclusive, so the day after takes in the last day picked.
             await App.Current.RootPage.NavigateAsync(MenuType.JobList, true, new Dictionary<string, object>
             {
                 { "startDate", this.StartDate },
-                { "endDate", this.EndDate }
+                { "endDate", this.EndDate.AddDays(1) }
             });
         }
     }

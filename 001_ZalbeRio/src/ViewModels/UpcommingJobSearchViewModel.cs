@@ -188,7 +188,7 @@ namespace ZalbeRio.ViewModels
                                 DriverPunchoutTime = nextJobss.DriverPuncOutTime,
                                 DriverPuncInTime = nextJobss.DriverPuncInTime,
                                 TripFrom= nextJobss.TripFrom,
-                                TripTo= nextJobs.TripTo,
+                                TripTo= nextJobss.TripTo,
                                 DriverNotesfrom= nextJobss.DriverNotesFrom,
                                 DriverNotesTo=nextJobss.DriverNotesTo,
                         bgcolour = nextJobss.IsReturn ? (nextJobss.DriverReturnPunchedOut ? "LightGray" : "White") : (nextJobss.DriverPunchedOut ? "LightGray" : "White"),
