@@ -150,9 +150,9 @@ namespace ZalbeRio.Pages
                     Address = approx ? "[APPROXIMATE] " + address : address
                 };
                 viewModel.Pin = pin;
-                if (Content is JobOrderDetailsLandscapeView landView)
+                if (Content is AvailableJobOrderDetailsLandscapeView landView)
                     Device.BeginInvokeOnMainThread(() => { landView.SetPin(pin); });
-                else if (Content is JobOrderDetailsPortraitView portView)
+                else if (Content is AvailableJobOrderDetailsPortraitView portView)
                     portView.SetPin(pin);
             }, TaskScheduler.FromCurrentSynchronizationContext());
         }

@@ -83,9 +83,9 @@ namespace ZalbeRio.ViewModels
                 }
                 finally
                 {
-                    // Resets on every path, including errors and no connection;
-                    // RequestButtonEnabled is not re-raised here.
+                    // Resets on every path, including errors and no connection.
                     IsBusy = false;
+                    OnPropertyChanged(nameof(RequestButtonEnabled));
                 }
             });
 
@@ -119,6 +119,7 @@ namespace ZalbeRio.ViewModels
                 finally
                 {
                     IsBusy = false;
+                    OnPropertyChanged(nameof(RequestButtonEnabled));
                 }
             });
         }
