@@ -1,4 +1,5 @@
 using Microsoft.AspNetCore.Builder;
+using Microsoft.Extensions.DependencyInjection;
 using ZalbeRio.Device;
 using ZalbeRio.Server;
 
@@ -19,6 +20,9 @@ namespace ZalbeRio.Tests
         public Phone Phone { get; } = new Phone { EchoLog = false };
 
         public string Screen { get; private set; }
+
+        /// <summary>The server stand-in's store, to see what a job left there.</summary>
+        public Store Store => this.server.Services.GetRequiredService<Store>();
 
         public AppSession(bool withServer = true)
         {
