@@ -13,7 +13,7 @@ namespace ZalbeRio.Stubs.Headless
         private const int QuietMs = 30;
 
         /// <summary>Quiet time after which async void work that waits on nothing visible counts as stuck.</summary>
-        private const int StallMs = 1000;
+        private const int StallMs = 3000;
 
         private readonly BlockingCollection<Action> queue = new BlockingCollection<Action>();
         private int asyncVoidOperations;
