@@ -105,15 +105,8 @@ namespace ZalbeRio.ViewModels
             });
             IsBusy = false;
 
-            if (response == null)
+            if (await ShowErrorsAsync(response))
                 return;
-
-            if (response.HasErrors)
-            {
-                var message = response.Error?.Message ?? string.Join("\n", response.ModelErrors.Values.Select(e => e.Message));
-                await app.MainPage.DisplayAlert(TextResources.Alert_Title_Error, message, TextResources.OK);
-                return;
-            }
 
             await app.MainPage.Navigation.PushAsync(new EmployeeApplicationCompletePage());
         }

@@ -41,14 +41,8 @@ namespace ZalbeRio.ViewModels
             var response = await apiService.GetJobOrders(StartDate, EndDate, orderTimeAscending: true);
             IsBusy = false;
 
-            if (response == null)
+            if (await ShowErrorsAsync(response))
             {
-                return;
-            }
-
-            if (response.HasErrors)
-            {
-                await app.MainPage.DisplayAlert(TextResources.Alert_Title_Error, response.Error?.Message ?? TextResources.Alert_Message_Error_General, TextResources.OK);
                 return;
             }
 
@@ -66,10 +60,7 @@ namespace ZalbeRio.ViewModels
         {
             var response = await apiService.ApproveJobOrder(id, confirmedBy);
 
-            if (response != null && response.HasErrors)
-            {
-                await app.MainPage.DisplayAlert(TextResources.Alert_Title_Error, response.Error?.Message ?? TextResources.Alert_Message_Error_General, TextResources.OK);
-            }
+            await ShowErrorsAsync(response);
         }
 
         public async Task ApproveAllNextJob(string confirmedBy)

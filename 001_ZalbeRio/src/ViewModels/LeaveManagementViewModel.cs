@@ -57,14 +57,8 @@ namespace ZalbeRio.ViewModels
                 var response = await apiService.CreateLeaveRequest(new LeaveRequestModel { StartDate = StartDate, EndDate = EndDate, Days = Days, Reason = Reason });
                 IsBusy = false;
 
-                if (response == null)
+                if (await ShowErrorsAsync(response))
                 {
-                    return;
-                }
-
-                if (response.HasErrors || !response.res)
-                {
-                    await app.MainPage.DisplayAlert(TextResources.Alert_Title_Error, response.Error?.Message ?? TextResources.Alert_Message_Error_General, TextResources.OK);
                     return;
                 }
 

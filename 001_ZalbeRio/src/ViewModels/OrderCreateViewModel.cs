@@ -171,32 +171,5 @@ namespace ZalbeRio.ViewModels
                 await navigation.PopAsync();
             }
         }
-
-        /// <summary>
-        /// Shows what went wrong and answers true when the call failed; the items stay for
-        /// another try.
-        /// </summary>
-        private async Task<bool> ShowErrorsAsync(HttpResponse response)
-        {
-            if (response == null)
-                return true;
-
-            if (response.ModelErrors?.Count > 0)
-            {
-                var messages = new List<string>();
-                foreach (var modelError in response.ModelErrors)
-                    messages.Add(modelError.Value.Message);
-                await app.MainPage.DisplayAlert(TextResources.Alert_Title_InvalidRequest, string.Join("\n", messages), TextResources.OK);
-                return true;
-            }
-
-            if (response.Error != null)
-            {
-                await app.MainPage.DisplayAlert(TextResources.Alert_Title_Error, response.Error.Message ?? TextResources.Alert_Message_Error_General, TextResources.OK);
-                return true;
-            }
-
-            return false;
-        }
     }
 }

@@ -58,14 +58,8 @@ namespace ZalbeRio.ViewModels
             var response = await apiService.GetOrderHeadersAsync(StartDate, EndDate);
             IsBusy = false;
 
-            if (response == null)
+            if (await ShowErrorsAsync(response))
             {
-                return;
-            }
-
-            if (response.HasErrors)
-            {
-                await app.MainPage.DisplayAlert(TextResources.Alert_Title_Error, response.Error?.Message ?? TextResources.Alert_Message_Error_General, TextResources.OK);
                 return;
             }
 

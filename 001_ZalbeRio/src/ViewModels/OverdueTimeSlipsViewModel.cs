@@ -36,14 +36,8 @@ namespace ZalbeRio.ViewModels
             var response = await apiService.GetOverdueEmployeeTimeslipsAsync();
             IsBusy = false;
 
-            if (response == null)
+            if (await ShowErrorsAsync(response))
             {
-                return;
-            }
-
-            if (response.HasErrors)
-            {
-                await app.MainPage.DisplayAlert(TextResources.Alert_Title_Error, response.Error?.Message ?? TextResources.Alert_Message_Error_General, TextResources.OK);
                 return;
             }
 
