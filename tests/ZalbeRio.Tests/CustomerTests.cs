@@ -33,6 +33,9 @@ namespace ZalbeRio.Tests
             using var s = Customer("tap Create Order", "tap Place Order");
             Assert.Contains("\"Please choose a position.\"", s.Screen);
 
+            s.Run("answer OK", "pick Position General Labor", $"date EndDatePicker {In(100)}", "tap Place Order");
+            Assert.Contains("\"An item can span at most 90 days.\"", s.Screen);
+
             s.Run("answer OK", "type Quantity \"2\"", "pick Position Dishwasher", $"date StartDatePicker {In(10)}", $"date EndDatePicker {In(11)}", "tap Add More", "answer OK");
             Assert.Contains("Picker null selected=null", s.Screen);
 

@@ -150,11 +150,11 @@ namespace ZalbeRio.ViewModels
             if (orderHeader == null)
             {
                 var response = await apiService.CreateOrder(items);
+                items.Clear();
                 IsBusy = false;
                 if (await ShowErrorsAsync(response))
                     return;
 
-                items.Clear();
                 await app.MainPage.DisplayAlert(TextResources.Success, $"Order {response.OrderHeader.OrderNo} was placed.", TextResources.OK);
                 await navigation.PopAsync();
                 await navigation.PushAsync(new CustomerOrderPage(response.OrderHeader));
@@ -162,11 +162,11 @@ namespace ZalbeRio.ViewModels
             else
             {
                 var response = await apiService.AddToOrderAsync(orderHeader.OrderId, items);
+                items.Clear();
                 IsBusy = false;
                 if (await ShowErrorsAsync(response))
                     return;
 
-                items.Clear();
                 await app.MainPage.DisplayAlert(TextResources.Success, $"The shifts were added to order {orderHeader.OrderNo}.", TextResources.OK);
                 await navigation.PopAsync();
             }
