@@ -52,6 +52,7 @@ namespace ZalbeRio.Tests
         public void ResumeRemindsNoEmployee()
         {
             using var session = SignedIn("employee@example.com");
+            Assert.Contains("Button \"Punch In\"", session.Screen);
             Assert.Contains("no notifications", session.Run("sleep", "resume", "notifications"));
         }
 
@@ -82,9 +83,13 @@ namespace ZalbeRio.Tests
         {
             using var session = SignedIn("employee@example.com");
             var portrait = session.Run("tap View Job");
+            Assert.Contains("Map, pins", portrait);
+            Assert.Contains("Label \"Schedule\"", portrait);
             Assert.True(portrait.IndexOf("Map, pins") < portrait.IndexOf("Label \"Schedule\""));
 
             var landscape = session.Run("rotate");
+            Assert.Contains("Map, pins", landscape);
+            Assert.Contains("Label \"Schedule\"", landscape);
             Assert.True(landscape.IndexOf("Map, pins") > landscape.IndexOf("Label \"Schedule\""));
         }
     }
