@@ -62,6 +62,12 @@ namespace ZalbeRio.ViewModels
                     return;
                 }
 
+                if (!response.res)
+                {
+                    await app.MainPage.DisplayAlert(TextResources.Alert_Title_Error, TextResources.Alert_Message_Error_General, TextResources.OK);
+                    return;
+                }
+
                 await app.MainPage.DisplayAlert(TextResources.Success, "Your time off request was sent.", TextResources.OK);
                 Reason = null;
             });
