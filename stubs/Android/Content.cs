@@ -105,11 +105,6 @@ namespace Android.Content
             return this;
         }
 
-        public string GetStringExtra(string name)
-        {
-            return this.Extras?.GetString(name);
-        }
-
         /// <summary>Android's Intent.filterEquals: action and component, not the extras.</summary>
         public bool FilterEquals(Intent other)
         {
@@ -189,11 +184,6 @@ namespace Android.Util
         public static int Info(string tag, string msg)
         {
             return Write("I", tag, msg);
-        }
-
-        public static int Warn(string tag, string msg)
-        {
-            return Write("W", tag, msg);
         }
 
         public static int Error(string tag, string msg)

@@ -79,8 +79,6 @@ namespace Java.Util
         /// <summary>The phone's locale: en_US, as set for this phone.</summary>
         public static Locale Default { get; set; } = new Locale("en", "US");
 
-        public string Language => this.language;
-
         public string Country => this.country;
 
         public override string ToString()

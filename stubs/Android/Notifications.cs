@@ -82,11 +82,6 @@ namespace Android.App
             this.channels[channel.Id] = channel;
         }
 
-        public NotificationChannel GetNotificationChannel(string channelId)
-        {
-            return this.channels.TryGetValue(channelId, out var channel) ? channel : null;
-        }
-
         public void Notify(int id, Notification notification)
         {
             if (notification.ChannelId == null || !this.channels.ContainsKey(notification.ChannelId))
@@ -264,12 +259,6 @@ namespace AndroidX.Core.App
             public Builder SetColor(int argb)
             {
                 this.notification.Color = argb;
-                return this;
-            }
-
-            public Builder SetAutoCancel(bool autoCancel)
-            {
-                this.notification.Flags = autoCancel ? this.notification.Flags | NotificationFlags.AutoCancel : this.notification.Flags & ~NotificationFlags.AutoCancel;
                 return this;
             }
 

@@ -110,9 +110,6 @@ namespace ZalbeRio.Stubs.Headless
             }
         }
 
-        /// <summary>The page whose title the bar shows.</summary>
-        public Page LeafPage => Expand(this.TopPage, false).LastOrDefault();
-
         public void Detach()
         {
             this.detached = true;

@@ -66,7 +66,7 @@ namespace ZalbeRio.Device
             }
         }
 
-        /// <summary>One command of GUIDE.md "Device commands"; returns the result line, what the phone opened, then the screen.</summary>
+        /// <summary>One command of the README's command list; returns the result line, what the phone opened, then the screen.</summary>
         public string Run(string line)
         {
             this.opened.Clear();

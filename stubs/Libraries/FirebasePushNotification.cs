@@ -1,4 +1,4 @@
-// Stand-in for Plugin.FirebasePushNotification: the device raises new tokens and opened notifications.
+// Stand-in for Plugin.FirebasePushNotification: the device raises new tokens.
 using System;
 using System.Collections.Generic;
 
@@ -31,11 +31,6 @@ namespace Plugin.FirebasePushNotification
         public void RaiseTokenRefresh(string token)
         {
             this.OnTokenRefresh?.Invoke(this, new FirebasePushNotificationTokenEventArgs(token));
-        }
-
-        public void RaiseNotificationOpened(IDictionary<string, object> data)
-        {
-            this.OnNotificationOpened?.Invoke(this, new FirebasePushNotificationResponseEventArgs(data));
         }
     }
 

@@ -3,7 +3,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
 using ZalbeRio.Abstractions;
-using ZalbeRio.Localization;
 using ZalbeRio.Models;
 using Xamarin.Forms;
 

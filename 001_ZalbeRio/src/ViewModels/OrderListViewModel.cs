@@ -2,7 +2,6 @@ using System;
 using System.Collections.ObjectModel;
 using System.Threading.Tasks;
 using ZalbeRio.Abstractions;
-using ZalbeRio.Localization;
 using ZalbeRio.Models;
 using Xamarin.Forms;
 

@@ -1,7 +1,6 @@
 using System.Collections.ObjectModel;
 using System.Threading.Tasks;
 using ZalbeRio.Abstractions;
-using ZalbeRio.Localization;
 using ZalbeRio.Models;
 using Xamarin.Forms;
 
