@@ -48,7 +48,7 @@ namespace ZalbeRio.Server
             Api("GET", "newsignup/customer/isExisting", null, c =>
             {
                 var customer = CustomerByNumber(c.Store, c.Query("customerNumber"));
-                return Json.Send(customer != null && LooseEmail(customer.Email, c.Query("email")));
+                return Json.Send(customer != null && Store.SameEmail(customer.Email, c.Query("email")));
             });
 
             Api("PUT", "newsignup/customer/newapplication", null, c =>
@@ -57,7 +57,7 @@ namespace ZalbeRio.Server
                 var email = request?.EmailAddress ?? c.Http.Request.Headers["Email"].ToString();
                 var customer = c.Store.Customers.FirstOrDefault(x => x.Number == request?.CustomerNumber);
 
-                if (customer == null || !LooseEmail(customer.Email, email))
+                if (customer == null || !Store.SameEmail(customer.Email, email))
                 {
                     return Json.Send(false);
                 }
@@ -712,12 +712,6 @@ namespace ZalbeRio.Server
             return long.TryParse(number?.Trim(), out var n) ? store.Customers.FirstOrDefault(c => c.Number == n) : null;
         }
 
-        /// <summary>The sign-up query is not URL-encoded, so a '+' in the email arrives as a space.</summary>
-        private static bool LooseEmail(string expected, string given)
-        {
-            return Store.SameEmail(expected, given) || Store.SameEmail(expected, given?.Trim().Replace(' ', '+'));
-        }
-
         /// <summary>Links the user of that email, or the one created with it later (sign-up may come first).</summary>
         private static bool LinkOrWait(Store store, string email, Guid id, string type, Action<string> wait)
         {
@@ -742,7 +736,7 @@ namespace ZalbeRio.Server
                 return Json.NotFound();
             }
 
-            if (!string.IsNullOrWhiteSpace(recordEmail) && !LooseEmail(recordEmail, givenEmail) && !Store.SameEmail(recordEmail, c.Caller.Email))
+            if (!string.IsNullOrWhiteSpace(recordEmail) && !Store.SameEmail(recordEmail, givenEmail) && !Store.SameEmail(recordEmail, c.Caller.Email))
             {
                 return Json.Invalid("EmailAddress", $"The email address does not match our records for this {(type == "c" ? "customer" : "employee")} number.");
             }

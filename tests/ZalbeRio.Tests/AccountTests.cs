@@ -77,6 +77,14 @@ namespace ZalbeRio.Tests
             var screen = s.Run("type Customer Number \"1002\"", "tap Create");
             Assert.Contains("Button \"Create\" [disabled]", screen);
             Assert.DoesNotContain("Thank you", screen);
+            Assert.Contains("ALERT \"An unexpected error occurred.\"", screen);
+
+            // The form comes back for another try; a customer number that is no number gets the same.
+            Assert.Contains("Button \"Create\"\n", s.Run("answer OK"));
+            Assert.Contains("ALERT \"An unexpected error occurred.\"", s.Run("type Customer Number \"10x2\"", "tap Create"));
+            screen = s.Run("answer OK");
+            Assert.Contains("Button \"Create\"\n", screen);
+            Assert.DoesNotContain("ActivityIndicator", screen);
         }
 
         [Fact]
@@ -87,9 +95,9 @@ namespace ZalbeRio.Tests
             Fill(s, "Employee");
             s.Run("pick Which state RenreFen Dallas", "pick What location? Dallas Downtown");
             Assert.Contains("Account Already Created.", s.Run("tap Create"));
-            Assert.Contains("Thank you for signing up to be a Renrefen!", s.Run("answer OK", "type Email \"olive@example.com\"", "tap Create"));
+            Assert.Contains("Thank you for signing up to be a Renrefen!", s.Run("answer OK", "type Email \"olive+jobs@example.com\"", "tap Create"));
             s.Run("answer OK");
-            Assert.Contains("Your account is pending.", s.SignIn("olive@example.com"));
+            Assert.Contains("Your account is pending.", s.SignIn("olive+jobs@example.com"));
         }
 
         [Fact]

@@ -103,8 +103,9 @@ namespace ZalbeRio.Tests
             using var s = Customer("tap View Current Orders", "tap 5003", "tap Banquet Server", "time 1 16:00");
             Assert.Contains("'Update' is disabled", s.Run("tap Update"));
 
-            s.Run("time 1 21:00", "tap Update");
-            Assert.Contains("5:00 PM - 9:00 PM | Banquet Server | Open", s.Screen);
+            // Ending on the next day, earlier than the start, runs past midnight.
+            s.Run($"date End {In(6)}", "time 1 01:00", "tap Update");
+            Assert.Contains("5:00 PM - 1:00 AM | Banquet Server | Open", s.Screen);
 
             s.Run("tap Emma Worker");
             Assert.Contains("Image (picture) [EmployeeImage]", s.Screen);
@@ -127,9 +128,10 @@ namespace ZalbeRio.Tests
             using var s = Customer("menu", "tap Order Search", $"date StartDate {In(-20)}", "tap Search", "tap 5001", "tap Omar Helper", "tap Go To Time Slip", "time Out 06:00", "tap Confirm");
             Assert.Contains("Time out must be after time in.", s.Screen);
 
-            s.Run("answer OK", "time Out 14:30", "type Comments \"left early\"", "tap Confirm");
+            s.Run("answer OK", "time Out 14:30", "type Comments \"left early\"", "type 0.5 \"0\"", "tap Confirm");
             Assert.Contains("Label \"7:00 AM - 2:30 PM\"", s.Screen);
             Assert.Contains("Label \"Customer\"", s.Screen);
+            Assert.Equal(0, s.Store.Shifts.Single(x => x.Comments == "left early").Break);
         }
 
         [Fact]

@@ -129,9 +129,14 @@ namespace ZalbeRio.Tests
             session.Run("tap Documents", "tap Employee Policy", "tap Sign");
             Assert.Contains("Please Enter Name", session.Run("answer OK"));
 
-            session.Run("answer OK", "tap Sign", "type x \"Emma Worker\"", "answer OK", "answer OK");
+            // Offline nothing is signed, and Sign stays for another try.
+            var screen = session.Run("answer OK", "offline", "tap Sign", "type x \"Emma Worker\"", "answer OK", "answer OK");
+            Assert.DoesNotContain("Document Signed Successfully", screen);
+            Assert.Contains("Button \"Sign\"", screen);
+
+            session.Run("online", "tap Sign", "type x \"Emma Worker\"", "answer OK", "answer OK");
             Assert.Equal("Emma Worker", Signature(session, "2").Signature);
-            var screen = session.Run("back", "tap Employee Policy");
+            screen = session.Run("back", "tap Employee Policy");
             Assert.Contains("Label \"Emma Worker\"", screen);
         }
 
@@ -162,7 +167,14 @@ namespace ZalbeRio.Tests
             session.Run("tap Documents", "tap ID Information", "pick IDPICKER Driver's License", "tap Take Photo");
             Assert.Contains("Enter Both ID Details.", session.Run("tap Sign"));
 
+            // A refused upload is not shown as signed, and Sign stays for another try.
+            var document = session.Store.Document("dc000000-0000-0000-0000-000000000004");
+            session.Store.Documents.Remove(document);
             session.Run("answer OK", "pick IDPICKER2 Social Security Card", "tap Take Second Photo", "tap Sign", "type x \"Emma Worker\"");
+            Assert.Contains("An error occurred while communicating with the server.", session.Run("answer OK"));
+
+            session.Store.Documents.Add(document);
+            session.Run("answer OK", "tap Sign", "type x \"Emma Worker\"");
             Assert.Contains("Document Signed Successfully", session.Run("answer OK"));
             Assert.Equal(2, Signature(session, "4").Images.Count);
         }

@@ -21,7 +21,7 @@ namespace ZalbeRio.Behaviors
 
         public static bool IsValidEmail(string email)
         {
-            return email != null && Regex.IsMatch(email, @"^[A-Za-z0-9._%]+@[A-Za-z0-9.-]+\.[A-Za-z]{2,}$");
+            return email != null && Regex.IsMatch(email, @"^[A-Za-z0-9._%+-]+@[A-Za-z0-9.-]+\.[A-Za-z]{2,}$");
         }
 
         protected override void OnAttachedTo(Entry bindable)

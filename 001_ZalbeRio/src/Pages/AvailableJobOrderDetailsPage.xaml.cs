@@ -142,6 +142,12 @@ namespace ZalbeRio.Pages
                 }
             }).ContinueWith(task =>
             {
+                // A failed lookup gives no position, so no pin is set.
+                if (task.IsFaulted)
+                {
+                    return;
+                }
+
                 var pin = new Xamarin.Forms.Maps.Pin
                 {
                     Type = PinType.Place,

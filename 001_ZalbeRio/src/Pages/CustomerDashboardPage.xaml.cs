@@ -71,13 +71,21 @@ namespace ZalbeRio.Pages {
                     case "orderFilled":
                         if (parameters.ContainsKey("orderId")) {
                             Guid orderId = parameters.GetGuid("orderId");
-                            // Clear happens only after the fetch returns. If the call throws, the
-                            // parameters stay and the next appearance tries again.
-                            OrderHeader orderHeader = (await apiService.GetOrderHeaderAsync(orderId)).OrderHeader;
+                            // Clear happens only after the fetch returns. Without a connection there
+                            // is no answer, so the parameters stay and the next appearance tries again.
+                            OrderHeaderResponse response = await apiService.GetOrderHeaderAsync(orderId);
+                            if (response == null) {
+                                break;
+                            }
                             parameters.Clear();
 
-                            await Navigation.PushAsync(new CustomerOrderPage(orderHeader));
+                            if (!response.HasErrors) {
+                                await Navigation.PushAsync(new CustomerOrderPage(response.OrderHeader));
+                            } else {
+                                await app.MainPage.DisplayAlert(TextResources.Alert_Title_Error, TextResources.Alert_Message_Error_GetOrder, TextResources.OK);
+                            }
                         } else {
+                            parameters.Clear();
                             await App.Current.MainPage.DisplayAlert(
                                 TextResources.Alert_Title_Error,
                                 TextResources.Alert_Message_Error_OrderId_Missing_From_Notification,
@@ -117,8 +125,9 @@ namespace ZalbeRio.Pages {
         private async Task LoadOrderAsync(Guid orderID) {
             OrderHeaderResponse order = await apiService.GetOrderHeaderAsync(orderID);
 
-            // On errors the user only gets an alert and stays on the dashboard.
-            if (!order.HasErrors) {
+            // On errors, or with no answer for want of a connection, the user only gets an alert
+            // and stays on the dashboard.
+            if (order != null && !order.HasErrors) {
                 await Navigation.PushAsync(new CustomerOrderPage(order.OrderHeader));
             }
             else {

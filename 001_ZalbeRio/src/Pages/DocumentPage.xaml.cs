@@ -144,6 +144,7 @@ namespace ZalbeRio.Pages
             catch (System.Exception x)
             {
                 Console.WriteLine("An error occurred: " + x.Message);
+                await DisplayAlert("Error", "The document could not be loaded. Please try again later.", "OK");
             }
         }
         private async void SignAndSubmitDocument(object sender, EventArgs e)
@@ -178,7 +179,13 @@ namespace ZalbeRio.Pages
                         return;
                     }
 
-                    await viewModel.SignAndSubmitDocumentGovernment(documentSelected);
+                    var result = await viewModel.SignAndSubmitDocumentGovernment(documentSelected);
+                    // The view model has shown why it failed; the button comes back for another try.
+                    if (result?.HasErrors != false)
+                    {
+                        SignButton.IsVisible = true;
+                        return;
+                    }
                     SignButton.IsVisible = false;
                     ApplicantSignatureLabel.IsVisible = true;
                     ApplicantSignatureValue.IsVisible = true;
@@ -208,7 +215,12 @@ namespace ZalbeRio.Pages
                     {
                         documentSelected.Note = userInput;
                         SignButton.IsVisible = false;
-                        await viewModel.SignAndSubmitDocument(documentSelected);
+                        var result = await viewModel.SignAndSubmitDocument(documentSelected);
+                        if (result?.HasErrors != false)
+                        {
+                            SignButton.IsVisible = true;
+                            return;
+                        }
                         SignButton.IsVisible = false;
                         ApplicantSignatureLabel.IsVisible = true;
                         ApplicantSignatureValue.IsVisible = true;
@@ -244,7 +256,12 @@ namespace ZalbeRio.Pages
                             {
                                 documentSelected.Note = userInput;
                                 SignButton.IsVisible = false;
-                                await viewModel.SignAndSubmitDocumentWithImages(documentSelected, ApplicantImageOne, ApplicantImageTwo);
+                                var result = await viewModel.SignAndSubmitDocumentWithImages(documentSelected, ApplicantImageOne, ApplicantImageTwo);
+                                if (result?.HasErrors != false)
+                                {
+                                    SignButton.IsVisible = true;
+                                    return;
+                                }
                                 SignButton.IsVisible = false;
                                 ApplicantSignatureLabel.IsVisible = true;
                                 ApplicantSignatureValue.IsVisible = true;
@@ -278,7 +295,12 @@ namespace ZalbeRio.Pages
                             {
                                 documentSelected.Note = userInput;
                                 SignButton.IsVisible = false;
-                                await viewModel.SignAndSubmitDocumentWithImages(documentSelected, ApplicantImageOne, ApplicantImageTwo);
+                                var result = await viewModel.SignAndSubmitDocumentWithImages(documentSelected, ApplicantImageOne, ApplicantImageTwo);
+                                if (result?.HasErrors != false)
+                                {
+                                    SignButton.IsVisible = true;
+                                    return;
+                                }
                                 SignButton.IsVisible = false;
                                 ApplicantSignatureLabel.IsVisible = true;
                                 ApplicantSignatureValue.IsVisible = true;
@@ -397,11 +419,14 @@ namespace ZalbeRio.Pages
                         {
                             return photo.GetStream();
                         });
-                        // The ID type picker and camera are locked only when the second photo
-                        // succeeds. If it is cancelled, the user can retry the whole pair.
-                        IDPICKER.IsEnabled = false;
-                        CameraButton.BackgroundColor = Color.Gray;
-                        CameraButton.IsEnabled = false;
+                        // The ID type picker and camera are locked only when both photos are
+                        // there. If either is cancelled, the user can retry the whole pair.
+                        if (ApplicantImageOne.Source != null)
+                        {
+                            IDPICKER.IsEnabled = false;
+                            CameraButton.BackgroundColor = Color.Gray;
+                            CameraButton.IsEnabled = false;
+                        }
                     }
                 }
                 catch (Exception ex)
@@ -462,9 +487,12 @@ namespace ZalbeRio.Pages
                         {
                             return photo.GetStream();
                         });
-                        IDPICKER.IsEnabled = false;
-                        CameraButton.BackgroundColor = Color.Gray;
-                        CameraButton.IsEnabled = false;
+                        if (ApplicantImageOne.Source != null)
+                        {
+                            IDPICKER.IsEnabled = false;
+                            CameraButton.BackgroundColor = Color.Gray;
+                            CameraButton.IsEnabled = false;
+                        }
                     }
                 }
                 catch (Exception ex)

@@ -48,13 +48,13 @@ namespace ZalbeRio.Pages
 
             CrossFirebasePushNotification.Current.OnTokenRefresh += Current_OnTokenRefresh;
 
-            // Color.FromHex reads the payload's "color" entry; a payload without that key makes
-            // the indexer throw.
+            // Color.FromHex reads the payload's "color" entry; a payload without that key keeps
+            // the default background.
             CrossFirebasePushNotification.Current.OnNotificationOpened += (s, p) => {
-              Application.Current.MainPage.Navigation.PushModalAsync(new NotificationsListPage()
+              Application.Current.MainPage.Navigation.PushModalAsync(new Base.SnapNavigationPage(new NotificationsListPage()
               {
-                  BackgroundColor = Color.FromHex(string.Format("{0}", p.Data["color"]))
-              });
+                  BackgroundColor = p.Data.ContainsKey("color") ? Color.FromHex(string.Format("{0}", p.Data["color"])) : Color.Default
+              }));
             };
 
               HomeViewModel = new HomeViewModel();

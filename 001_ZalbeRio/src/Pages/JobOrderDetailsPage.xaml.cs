@@ -210,6 +210,8 @@ namespace ZalbeRio.Pages
 
             if (jobOrder.IsCombineOrder)
             {
+                // Each appearance geocodes again, so the pins of the last one go first.
+                viewModel.PinList.Clear();
                 foreach (var item in jobOrder.CombineItemList)
                 {
                     if (item.IsPickupAddress)
@@ -276,6 +278,12 @@ namespace ZalbeRio.Pages
                         }
                     }).ContinueWith(task =>
                     {
+                        // A failed lookup gives no position, so the item gets no pins.
+                        if (task.IsFaulted)
+                        {
+                            return;
+                        }
+
                         Pin pin = new Pin
                         {
                             Type = PinType.SavedPin,
@@ -330,6 +338,12 @@ namespace ZalbeRio.Pages
                 }
             }).ContinueWith(task =>
             {
+                // A failed lookup gives no position, so no pins are set.
+                if (task.IsFaulted)
+                {
+                    return;
+                }
+
                 Pin pin = new Pin
                 {
                     Type = PinType.SavedPin,

@@ -38,6 +38,8 @@ namespace ZalbeRio.Pages
         {
             base.OnAppearing();
 
+            // Each appearance adds the pins again, so those of the last one go first.
+            LocationsMap.Pins.Clear();
             Position position_1 = new Position(42.297311, -71.071970);
             Pin Pin = new Pin
             {

@@ -35,9 +35,9 @@ namespace ZalbeRio.Pages
             CrossFirebasePushNotification.Current.OnTokenRefresh += Current_OnTokenRefresh;
             CrossFirebasePushNotification.Current.OnNotificationOpened += (s, p) =>
             {
-                // The notification payload must carry a "color" entry holding a hex colour, or
-                // opening it throws.
-                Application.Current.MainPage.Navigation.PushModalAsync(new NotificationsListPage { BackgroundColor = Color.FromHex($"{p.Data["color"]}") });
+                // A "color" entry in the payload, a hex colour, sets the list's background. The list
+                // gets its own navigation page, so a tapped job can open its details.
+                Application.Current.MainPage.Navigation.PushModalAsync(new Base.SnapNavigationPage(new NotificationsListPage { BackgroundColor = p.Data.ContainsKey("color") ? Color.FromHex($"{p.Data["color"]}") : Color.Default }));
             };
 
             HomeViewModel = new HomeViewModel();

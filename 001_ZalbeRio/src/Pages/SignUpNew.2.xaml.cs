@@ -26,7 +26,7 @@ namespace ZalbeRio.Pages
             // Empty input is then caught by the email pattern below, not by this null check.
             if (EmailButton?.Text?.Trim() != null)
             {
-                string strRegex = @"^[A-Za-z0-9._%]+@[A-Za-z0-9.-]+\.[A-Za-z]{2,}$";
+                string strRegex = @"^[A-Za-z0-9._%+-]+@[A-Za-z0-9.-]+\.[A-Za-z]{2,}$";
 
                 string email = EmailButton.Text.Trim();
 
@@ -186,8 +186,7 @@ namespace ZalbeRio.Pages
                                     {
 
                                         // Throws on text that is not a whole number within long's
-                                        // range. Such an exception ends up in the catch below,
-                                        // which only reports it to Crashes.
+                                        // range. Such an exception ends up in the catch below.
                                         long result = long.Parse(CustNo.Text);
                                         // The customer number and email are checked as a pair
                                         // before any account is created, so a mismatch creates
@@ -215,8 +214,16 @@ namespace ZalbeRio.Pages
                                                 CreateEmpButton.BackgroundColor = Color.FromHex("#006300");
                                                 CancelCustButton.TextColor = Color.FromHex("#006300");
                                                 CancelEmpButton.TextColor = Color.FromHex("#006300");
-                                                // This branch shows no alert and does not re-enable
-                                                // the inputs.
+                                                await App.Current.MainPage.DisplayAlert("An unexpected error occurred.", "Please try again in a while.", TextResources.OK);
+                                                EmailButton.IsEnabled = true;
+                                                PasswordButton.IsEnabled = true;
+                                                ConfirmPasswordButton.IsEnabled = true;
+                                                GivenName.IsEnabled = true;
+                                                Surname.IsEnabled = true;
+                                                CustNo.IsEnabled = true;
+                                                CreateCustButton.IsEnabled = true;
+                                                CancelCustButton.IsEnabled = true;
+                                                GotoSignInCustLabel.IsVisible = true;
                                                 IsBusy = false;
                                             }
                                         }
@@ -258,8 +265,28 @@ namespace ZalbeRio.Pages
                             catch (Exception ex)
                             {
                                 // Any exception from the sign-up flow is reported to App Center;
-                                // the user sees no message for it.
+                                // the user gets the general message and the form back, as after an
+                                // unexpected result. The role and both centers stay locked.
                                 Crashes.TrackError(ex);
+                                activityIndicator.IsRunning = false;
+                                activityIndicator.IsVisible = false;
+                                CreateCustButton.BackgroundColor = Color.FromHex("#006300");
+                                CreateEmpButton.BackgroundColor = Color.FromHex("#006300");
+                                CancelCustButton.TextColor = Color.FromHex("#006300");
+                                CancelEmpButton.TextColor = Color.FromHex("#006300");
+                                await App.Current.MainPage.DisplayAlert("An unexpected error occurred.", "Please try again in a while.", TextResources.OK);
+                                EmailButton.IsEnabled = true;
+                                PasswordButton.IsEnabled = true;
+                                ConfirmPasswordButton.IsEnabled = true;
+                                GivenName.IsEnabled = true;
+                                Surname.IsEnabled = true;
+                                CustNo.IsEnabled = true;
+                                CreateCustButton.IsEnabled = true;
+                                CancelCustButton.IsEnabled = true;
+                                CreateEmpButton.IsEnabled = true;
+                                CancelEmpButton.IsEnabled = true;
+                                // Shows again the sign-in link of the chosen role.
+                                OnRoleSelectedIndexChanged(Role, EventArgs.Empty);
                             }
                         }
                         else

@@ -109,7 +109,8 @@ namespace ZalbeRio.Pages
             }
             catch (Exception ex)
             {
-                
+                // Without the states and locations an employee cannot sign up, so the user is told.
+                await App.Current.MainPage.DisplayAlert("An unexpected error occurred.", "The states and locations could not be loaded. Please try again in a while.", TextResources.OK);
             }
         }
 
@@ -132,13 +133,13 @@ namespace ZalbeRio.Pages
 
         private async Task<string> GetApiResponseFromAPI()
         {
-            var httpClient = new HttpClient();
+            using var httpClient = new HttpClient();
             var baseUrl = apiUri.TrimEnd('/'); // Remove trailing slash if present
             var endpointUrl = $"{baseUrl}/newsignup";
             var uri = new Uri(endpointUrl);
             var requestMessage = new HttpRequestMessage(HttpMethod.Get, uri);
 
-            var response = await httpClient.SendAsync(requestMessage);
+            using var response = await httpClient.SendAsync(requestMessage);
             response.EnsureSuccessStatusCode();
 
             return await response.Content.ReadAsStringAsync();
@@ -390,11 +391,12 @@ namespace ZalbeRio.Pages
             var authResponse = await GetGraphAccessToken();
             var authResult = JObject.Parse(authResponse);
             string accessToken = (string)authResult["access_token"];
-            var httpClient = new HttpClient();
+            using var httpClient = new HttpClient();
             var filterEmail = Uri.EscapeDataString((email ?? string.Empty).Replace("'", "''"));
             var requestMessage = new HttpRequestMessage(HttpMethod.Get, App.Current.Services.Config.GraphUri + "v1.0//users?$filter=identities/any(c:c/issuerAssignedId eq '" + filterEmail + "' and c/issuer eq 'tenant.example')&$select=id");
             requestMessage.Headers.Authorization = new AuthenticationHeaderValue("Bearer", accessToken);
-            var response = await httpClient.SendAsync(requestMessage);
+            using var response = await httpClient.SendAsync(requestMessage);
+            response.EnsureSuccessStatusCode();
             var content = await response.Content.ReadAsStringAsync();
             var json = System.Text.Json.JsonSerializer.Deserialize<System.Text.Json.JsonElement>(content);
             var values = json.GetProperty("value");
@@ -409,7 +411,7 @@ namespace ZalbeRio.Pages
 
         private async Task<string> GetGraphAccessToken()
         {
-            var httpClient = new HttpClient();
+            using var httpClient = new HttpClient();
             var requestMessage = new HttpRequestMessage(HttpMethod.Post, App.Current.Services.Config.GraphTokenUri);
             var formContent = new FormUrlEncodedContent(new List<KeyValuePair<string, string>>
  {
@@ -419,7 +421,7 @@ namespace ZalbeRio.Pages
      new KeyValuePair<string, string>("scope", "https://graph.microsoft.com/.default")
  });
             requestMessage.Content = formContent;
-            var response = await httpClient.SendAsync(requestMessage);
+            using var response = await httpClient.SendAsync(requestMessage);
             response.EnsureSuccessStatusCode();
             return await response.Content.ReadAsStringAsync();
         }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Net.Http;
 using System.Text;
 using System.Threading.Tasks;
@@ -29,7 +30,7 @@ namespace ZalbeRio.Services
         /// </summary>
         public async Task<bool> SendNewEmployeeApplicationAsync(EmployeeApplication application)
         {
-            var httpClient = new HttpClient();
+            using var httpClient = new HttpClient();
 
             bool response=false;
 
@@ -38,7 +39,7 @@ namespace ZalbeRio.Services
                 var uri = new Uri(apiUri.TrimEnd('/') + "/" + "newsignup/employee/newapplication");
                 HttpContent httpContent = new StringContent(JsonConvert.SerializeObject(application), Encoding.UTF8, "application/json");
 
-                var request = await httpClient.PostAsync(uri, httpContent);
+                using var request = await httpClient.PostAsync(uri, httpContent);
 
                 var jsonContent= await request.Content.ReadAsStringAsync();
 
@@ -60,11 +61,11 @@ namespace ZalbeRio.Services
         /// </summary>
         public async Task<bool> OnBoardNewCustomerAsync(CustomerOnBoardRequest request)
         {
-            var httpClient = new HttpClient();
+            using var httpClient = new HttpClient();
             httpClient.DefaultRequestHeaders.Add("Email", request.EmailAddress);
 
             var uri = new Uri(apiUri.TrimEnd('/') + "/" + "newsignup/customer/newapplication");
-            var req= await httpClient.PutAsync(uri, new StringContent(JsonConvert.SerializeObject(request), Encoding.UTF8, "application/json"));
+            using var req= await httpClient.PutAsync(uri, new StringContent(JsonConvert.SerializeObject(request), Encoding.UTF8, "application/json"));
 
 
             var jsonContent = await req.Content.ReadAsStringAsync();
@@ -77,14 +78,14 @@ namespace ZalbeRio.Services
         
         public async Task<bool> checkIfCustomer(CustomerOnBoardRequest request)
         {
-            var httpClient = new HttpClient();
+            using var httpClient = new HttpClient();
     
-            // The email and customer number go into the query string without URL encoding. A value
-            // containing '&', '+' or '#' would change the query.
-            var uri = new Uri(apiUri.TrimEnd('/') + "/" + $"newsignup/customer/isExisting?email={request.EmailAddress}&customerNumber={request.CustomerNumber}");
+            // The email and customer number are URL-encoded, so a '&', '+' or '#' stays part of the
+            // value.
+            var uri = new Uri(apiUri.TrimEnd('/') + "/" + $"newsignup/customer/isExisting?email={Uri.EscapeDataString(request.EmailAddress)}&customerNumber={request.CustomerNumber}");
             var req=new HttpRequestMessage(HttpMethod.Get, uri);
 
-            var rp=await httpClient.SendAsync(req);
+            using var rp=await httpClient.SendAsync(req);
             var res = await rp.Content.ReadAsStringAsync();
             var response = JsonConvert.DeserializeObject<bool>(res);
             return response;
@@ -113,14 +114,13 @@ namespace ZalbeRio.Services
 
             if (startDate != null)
             {
-                // The custom format uses the current culture's date separator, so on cultures
-                // whose separator is not '/' the string differs.
-                parameters.Add(new KeyValuePair<string, string>("startDate", startDate.Value.ToString("MM/dd/yyyy")));
+                // InvariantCulture keeps the '/' separator whatever the device culture.
+                parameters.Add(new KeyValuePair<string, string>("startDate", startDate.Value.ToString("MM/dd/yyyy", CultureInfo.InvariantCulture)));
             }
 
             if (endDate != null)
             {
-                parameters.Add(new KeyValuePair<string, string>("endDate", endDate.Value.ToString("MM/dd/yyyy")));
+                parameters.Add(new KeyValuePair<string, string>("endDate", endDate.Value.ToString("MM/dd/yyyy", CultureInfo.InvariantCulture)));
             }
 
             if (skip != null)
@@ -173,12 +173,12 @@ namespace ZalbeRio.Services
 
             if (startDate != null)
             {
-                parameters.Add(new KeyValuePair<string, string>("startDate", startDate.Value.ToString("MM/dd/yyyy")));
+                parameters.Add(new KeyValuePair<string, string>("startDate", startDate.Value.ToString("MM/dd/yyyy", CultureInfo.InvariantCulture)));
             }
 
             if (endDate != null)
             {
-                parameters.Add(new KeyValuePair<string, string>("endDate", endDate.Value.ToString("MM/dd/yyyy")));
+                parameters.Add(new KeyValuePair<string, string>("endDate", endDate.Value.ToString("MM/dd/yyyy", CultureInfo.InvariantCulture)));
             }
 
             if (skip != null)
@@ -246,8 +246,8 @@ namespace ZalbeRio.Services
         public async Task<OrderHeadersResponse> GetOrderHeadersAsync(DateTime startDate, DateTime endDate)
         {
             var query = CreateQuery(
-                new KeyValuePair<string, string>("startDate", startDate.ToString("MM/dd/yyyy")),
-                new KeyValuePair<string, string>("endDate", endDate.ToString("MM/dd/yyyy")));
+                new KeyValuePair<string, string>("startDate", startDate.ToString("MM/dd/yyyy", CultureInfo.InvariantCulture)),
+                new KeyValuePair<string, string>("endDate", endDate.ToString("MM/dd/yyyy", CultureInfo.InvariantCulture)));
 
             return await SendAsync<OrderHeadersResponse>("customers/orders/headers" + query, HttpMethod.Get, null, (string content, OrderHeadersResponse r) =>
             {
@@ -488,9 +488,9 @@ namespace ZalbeRio.Services
 
             if (breakDuration != null)
             {
-                // breakDuration is formatted with the current culture, so a value of 0.5 can go
-                // out as "0,5" on some devices. The parameter is sent under the name breakHours.
-                parameters.Add(new KeyValuePair<string, string>("breakHours", breakDuration.Value.ToString()));
+                // breakDuration is formatted with InvariantCulture, so 0.5 never goes out as "0,5".
+                // The parameter is sent under the name breakHours.
+                parameters.Add(new KeyValuePair<string, string>("breakHours", breakDuration.Value.ToString(CultureInfo.InvariantCulture)));
             }
             parameters.Add(new KeyValuePair<string, string>("IsReturn", IsReturn.ToString()));
 
@@ -508,7 +508,7 @@ namespace ZalbeRio.Services
 
             if (breakDuration != null)
             {
-                parameters.Add(new KeyValuePair<string, string>("breakHours", breakDuration.Value.ToString()));
+                parameters.Add(new KeyValuePair<string, string>("breakHours", breakDuration.Value.ToString(CultureInfo.InvariantCulture)));
             }
 
             var query = CreateQuery(parameters.ToArray());
@@ -527,8 +527,8 @@ namespace ZalbeRio.Services
             List<KeyValuePair<string, string>> parameters = new List<KeyValuePair<string, string>>()
             {
                 new KeyValuePair<string, string>("api-version", "2.0"),
-                new KeyValuePair<string, string>("startDate", startDate.ToString("MM/dd/yyyy")),
-                new KeyValuePair<string, string>("endDate", endDate.ToString("MM/dd/yyyy"))
+                new KeyValuePair<string, string>("startDate", startDate.ToString("MM/dd/yyyy", CultureInfo.InvariantCulture)),
+                new KeyValuePair<string, string>("endDate", endDate.ToString("MM/dd/yyyy", CultureInfo.InvariantCulture))
             };
 
             if (after != null)
@@ -659,17 +659,18 @@ namespace ZalbeRio.Services
 
         /// <summary>
         /// The captured local is replaced by the deserialized body rather than filling r. If the
-        /// callback never runs, the caller gets the empty HttpResponse created here.
+        /// call fails, the caller gets SendAsync's response with its errors, or null without a
+        /// connection.
         /// </summary>
         public async Task<HttpResponse> SignAndSubmitDocument(ApplicantDocuments model)
         {
             var data = new HttpResponse();
-            await SendAsync<HttpResponse>("employees/SignAndSubmitDocument", HttpMethod.Post, model, (string content, HttpResponse r) =>
+            var response = await SendAsync<HttpResponse>("employees/SignAndSubmitDocument", HttpMethod.Post, model, (string content, HttpResponse r) =>
             {
                  data = JsonConvert.DeserializeObject<HttpResponse>(content);
               
             });
-            return data;
+            return response?.HasErrors == false ? data : response;
         }
 
         public async Task<HttpResponse> CheckIfDocumentIsAlreadySignedAndSubmitted(ApplicantDocuments document)
@@ -687,9 +688,8 @@ namespace ZalbeRio.Services
 
         /// <summary>
         /// The upload uses its own client and multipart form fields, so it carries no Bearer token.
-        /// A failing status is turned into an exception by EnsureSuccessStatusCode, then logged and
-        /// swallowed. The caller always gets an empty HttpResponse whether or not the upload
-        /// succeeded.
+        /// A failing status is turned into an exception by EnsureSuccessStatusCode, then logged. The
+        /// caller gets an empty HttpResponse on success, and one with its Error set on failure.
         /// </summary>
         public async Task<HttpResponse> SignAndSubmitDocumentWithImages(ApplicantDocuments document, string one, string two)
         {
@@ -697,7 +697,7 @@ namespace ZalbeRio.Services
 
             try
             {
-                var httpClient = new HttpClient();
+                using var httpClient = new HttpClient();
 
                 // Construct the request message
                 var uri = new Uri($"{apiUri.TrimEnd('/')}/images/SignAndSubmitDocumentWithImages");
@@ -715,7 +715,7 @@ namespace ZalbeRio.Services
                 request.Content = multipartContent;
 
                 // Send the request
-                var response = await httpClient.SendAsync(request);
+                using var response = await httpClient.SendAsync(request);
 
                 response.EnsureSuccessStatusCode();
             }
@@ -723,11 +723,13 @@ namespace ZalbeRio.Services
             {
                 // Handle exceptions related to HTTP requests
                 Console.WriteLine("HTTP Request Exception: " + httpRequestException.Message);
+                data.Error = new Error { Code = "COMM_ERROR", Message = "An error occurred while communicating with the server." };
             }
             catch (Exception ex)
             {
                 // Handle other exceptions
                 Console.WriteLine("An error occurred: " + ex.Message);
+                data.Error = new Error { Code = "API_ERROR", Message = "An error occurred while communicating with the server." };
             }
 
             return data;
@@ -737,12 +739,12 @@ namespace ZalbeRio.Services
         public async Task<HttpResponse> SignAndSubmitDocumentGovernment(PackageAssignDetail model)
         {
             var data = new HttpResponse();
-            await SendAsync<HttpResponse>("employees/SignAndSubmitDocumentGovernment", HttpMethod.Post, model, (string content, HttpResponse r) =>
+            var response = await SendAsync<HttpResponse>("employees/SignAndSubmitDocumentGovernment", HttpMethod.Post, model, (string content, HttpResponse r) =>
             {
                 data = JsonConvert.DeserializeObject<HttpResponse>(content);
 
             });
-            return data;
+            return response?.HasErrors == false ? data : response;
         }
 
         public async Task<bool> IsNewApplicantDocumentsAvailable(string employeeId)

@@ -84,10 +84,10 @@ namespace ZalbeRio.Services
                 string jsonBody = JsonSerializer.Serialize(postData);
 
                 // Create an instance of HttpClient
-                HttpClient client = new HttpClient();
+                using HttpClient client = new HttpClient();
 
                 // Create a new HTTP POST request to the /users endpoint
-                HttpRequestMessage request = new HttpRequestMessage(HttpMethod.Post, graphUri + "v1.0/users");
+                using HttpRequestMessage request = new HttpRequestMessage(HttpMethod.Post, graphUri + "v1.0/users");
 
                 var graphToken = await GetGraphAccessToken();
 
@@ -100,7 +100,7 @@ namespace ZalbeRio.Services
                 request.Content = content;
 
                 // Send the request and get the response
-                HttpResponseMessage response = await client.SendAsync(request);
+                using HttpResponseMessage response = await client.SendAsync(request);
 
                 // Check the response and handle any errors
                 if (response.IsSuccessStatusCode)
@@ -141,10 +141,10 @@ namespace ZalbeRio.Services
         public async Task<string> GetGraphAccessToken()
         {
             // Create an instance of HttpClient
-            HttpClient client = new HttpClient();
+            using HttpClient client = new HttpClient();
 
             // Create a new HTTP POST request to the /token endpoint
-            HttpRequestMessage request = new HttpRequestMessage(HttpMethod.Post, graphTokenUri);
+            using HttpRequestMessage request = new HttpRequestMessage(HttpMethod.Post, graphTokenUri);
 
             // Set the request parameters
             string clientId = "<graph-client-id>";
@@ -163,8 +163,9 @@ namespace ZalbeRio.Services
             request.Content = content;
 
             // Send the request and get the response
-            HttpResponseMessage response = await client.SendAsync(request);
-
+            using HttpResponseMessage response = await client.SendAsync(request);
+            // An error status throws here rather than coming back as a token without access_token.
+            response.EnsureSuccessStatusCode();
 
             // Read the response as a string
             string responseString = await response.Content.ReadAsStringAsync();

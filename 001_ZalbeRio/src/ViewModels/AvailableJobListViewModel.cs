@@ -198,8 +198,8 @@ namespace ZalbeRio.ViewModels
             }
             catch (Exception e)
             {
-                // Catches failures from the request or the loop; on this path IsBusy is not reset
-                // here.
+                // Catches failures from the request or the loop; IsBusy is reset here too.
+                this.IsBusy = false;
                 await app.MainPage.DisplayAlert("Error", e.Message, "OK");
             }
         }

@@ -105,9 +105,15 @@ namespace ZalbeRio.ViewModels
             if (response.HasErrors)
             {
                 await App.Current.MainPage.DisplayAlert(TextResources.Alert_Title_Error, "Server could not find summary.", TextResources.OK);
-                // An empty summary replaces the old one so the dashboard shows zeros, but the
-                // order counts and the command state are not refreshed on this path.
+                // An empty summary replaces the old one so the dashboard shows zeros, with the
+                // order counts and the command state refreshed to match.
                 this.Summary = new CustomerSummary();
+                FilledOrders = 0;
+                OpenOrders = 0;
+                OnPropertyChanged(nameof(HasShifts));
+                OnPropertyChanged("HasUnconfirmedTimeslips");
+                OnPropertyChanged(nameof(UnconfirmedTimeslips));
+                ViewUnsignedSlipsCommand.ChangeCanExecute();
                 this.IsBusy = false;
                 return;
             }

@@ -264,8 +264,8 @@ namespace ZalbeRio.ViewModels
         }
 
         /// <summary>
-        /// Copies a fetched shift into the bindable fields; any exception here is only written to
-        /// the console.
+        /// Copies a fetched shift into the bindable fields; any exception here is written to the
+        /// console and shown as the general error.
         /// </summary>
         private async Task LoadData(OrderFullfillment of)
         {
@@ -346,6 +346,7 @@ namespace ZalbeRio.ViewModels
             catch (Exception ex)
             {
                 Console.WriteLine($"An error occurred: {ex.Message}");
+                await app.MainPage.DisplayAlert(TextResources.Alert_Title_Error, TextResources.Alert_Message_Error_General, TextResources.OK);
             }
 
         }
@@ -451,7 +452,7 @@ namespace ZalbeRio.ViewModels
             // 1) CanEdit
             // 2) Selected Position
             // 3) Shift Start date not before today and not after Shift End
-            // 4) Shift start < Shift End (Time)
+            // 4) Shift start < Shift End (Date and Time)
             var valid = true;
 
             if (!CanEdit)
@@ -466,9 +467,9 @@ namespace ZalbeRio.ViewModels
             if (StartDate > EndDate)
                 valid = false;
 
-            // Times are compared on their own, so a shift running past midnight onto a later date
-            // still counts as invalid here.
-            if (StartTime >= EndTime)
+            // Each time is taken on its own date, so a shift running past midnight onto the next
+            // date counts as valid here.
+            if (StartDate.Date + StartTime >= EndDate.Date + EndTime)
                 valid = false;
 
             return valid;

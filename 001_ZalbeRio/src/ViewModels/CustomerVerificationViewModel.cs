@@ -90,10 +90,11 @@ namespace ZalbeRio.ViewModels
         #region Methods
         /// <summary>
         /// async void because it runs from a Command; IsBusy is cleared right after the call
-        /// returns, before any alert.
+        /// returns, before any alert. A tap while a call is running is ignored.
         /// </summary>
         private async void ExecuteVerify()
         {
+            if (IsBusy) return;
             IsBusy = true;
             var response = await apiService.OnBoardCustomerAsync(model);
             IsBusy = false;

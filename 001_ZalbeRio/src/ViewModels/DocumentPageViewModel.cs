@@ -264,7 +264,9 @@ namespace ZalbeRio.ViewModels
             IsBusy = true;
             try
             {
-                return await apiService.SignAndSubmitDocumentGovernment(detail);
+                var response = await apiService.SignAndSubmitDocumentGovernment(detail);
+                await ShowErrorsAsync(response);
+                return response;
             }
             finally
             {
@@ -280,7 +282,9 @@ namespace ZalbeRio.ViewModels
             IsBusy = true;
             try
             {
-                return await apiService.SignAndSubmitDocument(document);
+                var response = await apiService.SignAndSubmitDocument(document);
+                await ShowErrorsAsync(response);
+                return response;
             }
             finally
             {
@@ -298,7 +302,9 @@ namespace ZalbeRio.ViewModels
             {
                 var one = await ToBase64(imageOne?.Source);
                 var two = await ToBase64(imageTwo?.Source);
-                return await apiService.SignAndSubmitDocumentWithImages(document, one, two);
+                var response = await apiService.SignAndSubmitDocumentWithImages(document, one, two);
+                await ShowErrorsAsync(response);
+                return response;
             }
             finally
             {

@@ -281,7 +281,9 @@ namespace ZalbeRio.ViewModels
             });
             StartTripCommond = new Command(async () =>
             {
-                // Both driver calls in this command punch the next job's trip.
+                // Both driver calls in this command punch the next job's trip; with no next job
+                // there is none to punch.
+                if (NextJob == null) return;
                 Guid newId = NextJob.Id;
 
                 if (!isStartTrip)
@@ -290,35 +292,36 @@ namespace ZalbeRio.ViewModels
                     {
 
                         var result = await apiService.DriverPunchOut(newId,0);
+                        if (result.HasErrors) return;
                         NextJob.DriverPunchoutTime = result.DateTime;
                         NextJob.DriverPunchedOut = true;
                         OnPropertyChanged(nameof(NextJob.DriverPunchoutTime));
                         OnPropertyChanged(nameof(NextJob.DriverPunchedOut));
 
                         StartTripCommond.ChangeCanExecute();
+                        // The trip flags flip only once the call has succeeded.
+                        isStartTrip = true;
+                        isEndTrip = false;
+                        OnPropertyChanged(nameof(IsStartTrip));
+                        OnPropertyChanged(nameof(IsEndTrip));
                     });
-                    // The trip flags flip after the connectivity wrapper returns, whether or not
-                    // the call ran or succeeded.
-                    isStartTrip = true;
-                    isEndTrip = false;
-                    OnPropertyChanged(nameof(IsStartTrip));
-                    OnPropertyChanged(nameof(IsEndTrip));
                 }
                 else
                 {
                     await connectivityService.ExecuteIfConnected(async () =>
                     {
                         var result = await apiService.DriverPunchIn(newId);
+                        if (result.HasErrors) return;
                         NextJob.DriverPuncInTime = result.DateTime;
                         NextJob.DriverPunchedIn = true;
                         OnPropertyChanged(nameof(NextJob.DriverPunchedIn));
                         OnPropertyChanged(nameof(NextJob.DriverPuncInTime));
                         StartTripCommond.ChangeCanExecute();
+                        isStartTrip = false;
+                        isEndTrip = true;
+                        OnPropertyChanged(nameof(IsStartTrip));
+                        OnPropertyChanged(nameof(IsEndTrip));
                     });
-                    isStartTrip = false;
-                    isEndTrip = true;
-                    OnPropertyChanged(nameof(IsStartTrip));
-                    OnPropertyChanged(nameof(IsEndTrip));
                 }
             });
 
@@ -417,10 +420,10 @@ namespace ZalbeRio.ViewModels
                     PunchingOut = true;
                     IsBusy = true;
 
-                    // Only the time of day is compared, not the date. Example: punched in at 09:10
-                    // and now 09:25 gives 15 minutes, so the user must confirm. The absolute value
-                    // means a punch-in 20 minutes in the future by clock time also prompts.
-                    if (Math.Abs((NextJob.StartTime.TimeOfDay - DateTime.Now.TimeOfDay).TotalMinutes) < 30)
+                    // Date and time are compared. Example: punched in at 09:10 and now 09:25 gives
+                    // 15 minutes, so the user must confirm. The absolute value means a punch-in 20
+                    // minutes in the future also prompts.
+                    if (Math.Abs((NextJob.StartTime - DateTime.Now).TotalMinutes) < 30)
                     {
                         var result = await App.Current.MainPage.DisplayAlert(
                             "Confirm Punch Out",
@@ -509,10 +512,9 @@ namespace ZalbeRio.ViewModels
             if (punchingIn || punchingOut) return;
 
             IsBusy = true;
-            // The trip flags are reset without raising change notifications. The UI only sees them
-            // after the next IsStartTrip/IsEndTrip notification.
-            isStartTrip = true;
-            isEndTrip = false;
+            // The trip flags are reset through their properties, so the UI sees them at once.
+            IsStartTrip = true;
+            IsEndTrip = false;
             NextJobList = new List<JobOrderViewModel>();
             ReturnJobList = new List<JobOrderViewModel>();
             // The loads run one after another, not in parallel. The summary load sets counts that

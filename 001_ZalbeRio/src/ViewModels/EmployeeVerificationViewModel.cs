@@ -81,6 +81,8 @@ namespace ZalbeRio.ViewModels
 
         private async void ExecuteVerify()
         {
+            // A tap while a call is running is ignored.
+            if (IsBusy) return;
             IsBusy = true;
             var response = await apiService.OnBoardEmployeeAsync(model);
             // Cleared before alerts are shown, so the busy indicator does not stay up behind a

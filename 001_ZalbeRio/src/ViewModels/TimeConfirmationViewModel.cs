@@ -175,11 +175,11 @@ namespace ZalbeRio.ViewModels
             // Clock-out keeps its own date, so a shift ending after midnight stays on the next
             // day.
             orderFullfillment.TimeOut = (orderFullfillment.TimeOut ?? orderFullfillment.ShiftEnd)?.Date + TimeOut;
-            // A zero break is stored as null and reads back as the half-hour default on the next
-            // load.
+            // A zero break is stored as 0, so it does not read back as the half-hour default that
+            // a missing break gets on the next load.
             if (BreakDuration == 0)
             {
-                orderFullfillment.BreakDuration = null;
+                orderFullfillment.BreakDuration = 0;
             }
             else
             {

@@ -186,7 +186,7 @@ namespace ZalbeRio.Views
                 if (dropOff != null)
                 {
                     var p = dropOff.Pin;
-                    await Xamarin.Essentials.Map.OpenAsync(p.Position.Latitude, p.Position.Longitude, new Xamarin.Essentials.MapLaunchOptions { NavigationMode = Xamarin.Essentials.NavigationMode.Walking, Name = "Pickup Locations" });
+                    await Xamarin.Essentials.Map.OpenAsync(p.Position.Latitude, p.Position.Longitude, new Xamarin.Essentials.MapLaunchOptions { NavigationMode = Xamarin.Essentials.NavigationMode.Walking, Name = "DropOff Locations" });
                 }
             }
         }

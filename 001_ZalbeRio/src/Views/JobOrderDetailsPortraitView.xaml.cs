@@ -1,6 +1,7 @@
 using ZalbeRio.ViewModels;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using Xamarin.Essentials;
 using Xamarin.Forms;
@@ -103,9 +104,10 @@ namespace ZalbeRio.Views
                         if(jobOrderDetailModel.EmployeePin != null && jobOrderDetailModel.Pin != null)
                         {
                             // saddr is the start and daddr the destination, so the route runs from
-                            // the employee to the job location.
-                            Launcher.OpenAsync("http://maps.google.com/?daddr=" + jobOrderDetailModel.Pin.Position.Latitude + "," + jobOrderDetailModel.Pin.Position.Longitude
-                                + "&saddr=" + jobOrderDetailModel.EmployeePin.Position.Latitude + "," + jobOrderDetailModel.EmployeePin.Position.Longitude);
+                            // the employee to the job location. InvariantCulture keeps a dot as the
+                            // decimal separator, apart from the comma between the coordinates.
+                            Launcher.OpenAsync("http://maps.google.com/?daddr=" + jobOrderDetailModel.Pin.Position.Latitude.ToString(CultureInfo.InvariantCulture) + "," + jobOrderDetailModel.Pin.Position.Longitude.ToString(CultureInfo.InvariantCulture)
+                                + "&saddr=" + jobOrderDetailModel.EmployeePin.Position.Latitude.ToString(CultureInfo.InvariantCulture) + "," + jobOrderDetailModel.EmployeePin.Position.Longitude.ToString(CultureInfo.InvariantCulture));
                         }
                         break;
                 }
@@ -140,7 +142,7 @@ namespace ZalbeRio.Views
                 if (leadPin != null)
                 {
                     Pin locationpin = leadPin.Pin;
-                    await Xamarin.Essentials.Map.OpenAsync(locationpin.Position.Latitude, locationpin.Position.Longitude, new MapLaunchOptions { NavigationMode = NavigationMode.Driving, Name = "Pickup Locations" });
+                    await Xamarin.Essentials.Map.OpenAsync(locationpin.Position.Latitude, locationpin.Position.Longitude, new MapLaunchOptions { NavigationMode = NavigationMode.Driving, Name = "DropOff Locations" });
                 }
             }
         }
@@ -160,8 +162,8 @@ namespace ZalbeRio.Views
                     Pin pickup = leadPin.Pin;
                     Pin dropoff = dropPin.Pin;
                     // The route runs from the pickup stop to the drop-off stop.
-                    Launcher.OpenAsync("http://maps.google.com/?daddr=" + dropoff.Position.Latitude + "," + dropoff.Position.Longitude
-                                + "&saddr=" + pickup.Position.Latitude + "," + pickup.Position.Longitude);
+                    Launcher.OpenAsync("http://maps.google.com/?daddr=" + dropoff.Position.Latitude.ToString(CultureInfo.InvariantCulture) + "," + dropoff.Position.Longitude.ToString(CultureInfo.InvariantCulture)
+                                + "&saddr=" + pickup.Position.Latitude.ToString(CultureInfo.InvariantCulture) + "," + pickup.Position.Longitude.ToString(CultureInfo.InvariantCulture));
                 }
             }
         }
