@@ -40,7 +40,7 @@ namespace ZalbeRio.Stubs.Headless
         {
             Kill();
             // The app's process takes its culture from the phone's locale.
-            var culture = new CultureInfo(Java.Util.Locale.Default.ToString().Replace("_", "-"));
+            var culture = new CultureInfo(Java.Util.Locale.Default.ToLanguageTag());
             CultureInfo.DefaultThreadCurrentCulture = culture;
             CultureInfo.DefaultThreadCurrentUICulture = culture;
             CultureInfo.CurrentCulture = culture;

@@ -1,4 +1,4 @@
-// Stand-in for Android.Content, Android.OS and Android.Util of Mono.Android: contexts, intents, bundles, Build and Log.
+// Stand-in for Android.Content, Android.OS, Android.Provider and Android.Util of Mono.Android: contexts, intents, bundles, the secure settings and Log.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -13,6 +13,8 @@ namespace Android.Content
         public const string WindowService = "window";
 
         public virtual Context ApplicationContext => ActivityManager.ApplicationContext;
+
+        public virtual ContentResolver ContentResolver => ContentResolver.Phone;
 
         public virtual void StartActivity(Intent intent)
         {
@@ -36,6 +38,16 @@ namespace Android.Content
 
     public class ContextWrapper : Context
     {
+    }
+
+    /// <summary>The phone's one content resolver, through which the settings are read.</summary>
+    public sealed class ContentResolver : Java.Lang.Object
+    {
+        internal static readonly ContentResolver Phone = new ContentResolver();
+
+        private ContentResolver()
+        {
+        }
     }
 
     [Flags]
@@ -163,11 +175,22 @@ namespace Android.OS
             return "Bundle[{" + string.Join(", ", this.values.Select(p => p.Key + "=" + p.Value)) + "}]";
         }
     }
+}
 
-    public static class Build
+namespace Android.Provider
+{
+    public static class Settings
     {
-        /// <summary>This phone's serial number.</summary>
-        public static string Serial => "R58N91ZALBE";
+        public static class Secure
+        {
+            public const string AndroidId = "android_id";
+
+            /// <summary>This phone's ANDROID_ID (64 bits in hex), and null for a setting it does not hold.</summary>
+            public static string GetString(Android.Content.ContentResolver resolver, string name)
+            {
+                return name == AndroidId ? "5f3c9a0e7b21d486" : null;
+            }
+        }
     }
 }
 

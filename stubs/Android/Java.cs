@@ -1,5 +1,6 @@
 // Stand-in for Java.Lang / Java.Util and Android.Runtime (Mono.Android's Java bridge): the members 002 calls.
 using System;
+using System.Linq;
 
 namespace Android.Runtime
 {
@@ -69,6 +70,7 @@ namespace Java.Util
     {
         private readonly string language;
         private readonly string country;
+        private readonly string script = string.Empty;
 
         public Locale(string language, string country)
         {
@@ -81,9 +83,30 @@ namespace Java.Util
 
         public string Country => this.country;
 
+        /// <summary>A locale from a language[-Script][-REGION] tag, such as zh-Hans-CN.</summary>
+        public static Locale ForLanguageTag(string tag)
+        {
+            var parts = tag.Split('-');
+            return new Locale(parts[0], parts.Skip(1).FirstOrDefault(p => p.Length == 2) ?? string.Empty, parts.Skip(1).FirstOrDefault(p => p.Length == 4) ?? string.Empty);
+        }
+
+        private Locale(string language, string country, string script)
+            : this(language, country)
+        {
+            this.script = script;
+        }
+
+        /// <summary>The BCP 47 tag: zh-Hans-CN.</summary>
+        public string ToLanguageTag()
+        {
+            return string.Join("-", new[] { this.language, this.script, this.country }.Where(p => p.Length > 0));
+        }
+
+        /// <summary>Java's form: en_US, or zh_CN_#Hans with a script.</summary>
         public override string ToString()
         {
-            return this.country.Length == 0 ? this.language : this.language + "_" + this.country;
+            var text = this.country.Length == 0 ? this.language : this.language + "_" + this.country;
+            return this.script.Length == 0 ? text : text + "_#" + this.script;
         }
     }
 }

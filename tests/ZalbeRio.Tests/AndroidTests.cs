@@ -35,7 +35,7 @@ namespace ZalbeRio.Tests
 
             using var client = new HttpClient();
             var installations = await client.GetStringAsync("http://localhost:5080/api/notificationhub/installations");
-            Assert.Contains("{\"DeviceId\":\"R58N91ZALBE\",\"RegistrationId\":\"tok-9\",\"Platform\":1", installations);
+            Assert.Contains("{\"DeviceId\":\"5f3c9a0e7b21d486\",\"RegistrationId\":\"tok-9\",\"Platform\":1", installations);
             Assert.Equal("tok-9", ZalbeRio.Pages.NewHomePage.deviceTokenId);
         }
 
@@ -76,6 +76,27 @@ namespace ZalbeRio.Tests
             var screen = session.Run("open 1");
             Assert.Contains("title bar: <- Order", screen);
             Assert.Contains("Label \"5003\"", screen);
+
+            // A reminder shown after it leaves the push its own order.
+            screen = session.Run("back", "sleep", "resume", "open 2");
+            Assert.Contains("Label \"5003\"", screen);
+        }
+
+        [Fact]
+        public void OrderFilledPushThatCannotOpenItsOrderSaysWhyOnce()
+        {
+            using var session = SignedIn("customer@example.com");
+            session.Run("push eventType=orderFilled orderId=d0000000-0000-0000-0000-000000000099");
+            Assert.Contains("\"The order could not be loaded.\"", session.Run("open 1"));
+
+            session.Run("answer OK", "push eventType=orderFilled");
+            Assert.Contains("\"The notification did not name an order.\"", session.Run("open 1"));
+            Assert.DoesNotContain("ALERT", session.Run("answer OK", "tap View Current Orders", "back"));
+
+            // Offline the order opens at the next appearance after the connection is back.
+            session.Run("push eventType=orderFilled orderId=d0000000-0000-0000-0000-000000000003", "offline", "open 1", "answer OK", "online");
+            Assert.Contains("Label \"5003\"", session.Run("tap View Current Orders", "back"));
+            Assert.Empty(session.Phone.Crashes);
         }
 
         [Fact]

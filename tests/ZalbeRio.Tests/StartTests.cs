@@ -16,5 +16,22 @@ namespace ZalbeRio.Tests
             Assert.Contains("Button \"Sign In\"", screen);
             Assert.Empty(session.Phone.Crashes);
         }
+
+        [Fact]
+        public void AppStartsInALocaleWithAScript()
+        {
+            var locale = Java.Util.Locale.Default;
+            Java.Util.Locale.Default = Java.Util.Locale.ForLanguageTag("zh-Hans-CN");
+            try
+            {
+                using var session = new AppSession();
+                Assert.Contains("title bar: Sign in", session.Screen);
+                Assert.Empty(session.Phone.Crashes);
+            }
+            finally
+            {
+                Java.Util.Locale.Default = locale;
+            }
+        }
     }
 }

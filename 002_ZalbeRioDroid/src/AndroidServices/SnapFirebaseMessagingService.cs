@@ -104,9 +104,9 @@ namespace ZalbeRio.Droid.AndroidServices
 
         async Task SendRegistrationToServer(string token)
         {
-            // DeviceId is the same Build.Serial value that DeviceConstants.DeviceId returns.
+            // DeviceId is the value that DeviceConstants.DeviceId returns, as the tag updates send.
             var pnRegistration = new Models.PushNotificationRegistration {
-                DeviceId = Android.OS.Build.Serial,
+                DeviceId = new Droid.Services.DeviceConstants().DeviceId,
                 Platform = Models.MobilePlatform.Android,
                 RegistrationId = token
             };

@@ -10,8 +10,9 @@ namespace ZalbeRio.Droid.Localization
     {
         public CultureInfo GetCurrentCultureInfo()
         {
-            // Java locale strings use underscores, so en_US becomes en-US for .NET.
-            return new CultureInfo(Java.Util.Locale.Default.ToString().Replace("_", "-"));
+            // The BCP 47 tag is what .NET takes: en_US becomes en-US, and zh_CN_#Hans, with its
+            // script, becomes zh-Hans-CN.
+            return new CultureInfo(Java.Util.Locale.Default.ToLanguageTag());
         }
     }
 }

@@ -31,7 +31,12 @@ namespace ZalbeRio.Droid.Services
             stackBuilder.AddParentStack(Java.Lang.Class.FromType(typeof(MainActivity)));
             stackBuilder.AddNextIntent(intent);
 
-            PendingIntent pendingIntent = PendingIntent.GetActivity(Application.Context, 0, intent, PendingIntentFlags.UpdateCurrent);
+            // The id is the order number, so each order gets its own notification and a repeat for
+            // the same order replaces it. Example: OrderNo 4711 gives id 4711; a value outside the
+            // int range or a non-numeric value throws. It is also the request code, so each order's
+            // pending intent keeps its own extras instead of taking those of the latest one.
+            int nofifyId = Convert.ToInt32(orderFullfillment.OrderNo.ToString());
+            PendingIntent pendingIntent = PendingIntent.GetActivity(Application.Context, nofifyId, intent, PendingIntentFlags.UpdateCurrent);
             var notification = new NotificationCompat.Builder(Application.Context, "snapMiscChannel")
                                     .SetContentIntent(pendingIntent)
                                     .SetContentTitle(TextResources.ZalbeRio)
@@ -44,10 +49,6 @@ namespace ZalbeRio.Droid.Services
             notification.Flags = NotificationFlags.AutoCancel;
 
             var notificationManager = Application.Context.GetSystemService(Context.NotificationService) as NotificationManager;
-            // The id is the order number, so each order gets its own notification and a repeat for
-            // the same order replaces it. Example: OrderNo 4711 gives id 4711; a value outside the
-            // int range or a non-numeric value throws.
-            int nofifyId = Convert.ToInt32(orderFullfillment.OrderNo.ToString());
             notificationManager.Notify(nofifyId, notification);
         }
     }
