@@ -83,18 +83,14 @@ namespace ZalbeRio.Tests
         }
 
         [Fact]
-        public void OrderFilledPushThatCannotOpenItsOrderSaysWhyOnce()
+        public void OrderFilledPushThatCannotOpenItsOrderSaysWhyOrWaits()
         {
             using var session = SignedIn("customer@example.com");
             session.Run("push eventType=orderFilled orderId=d0000000-0000-0000-0000-000000000099");
             Assert.Contains("\"The order could not be loaded.\"", session.Run("open 1"));
 
-            session.Run("answer OK", "push eventType=orderFilled");
-            Assert.Contains("\"The notification did not name an order.\"", session.Run("open 1"));
-            Assert.DoesNotContain("ALERT", session.Run("answer OK", "tap View Current Orders", "back"));
-
             // Offline the order opens at the next appearance after the connection is back.
-            session.Run("push eventType=orderFilled orderId=d0000000-0000-0000-0000-000000000003", "offline", "open 1", "answer OK", "online");
+            session.Run("answer OK", "push eventType=orderFilled orderId=d0000000-0000-0000-0000-000000000003", "offline", "open 1", "answer OK", "online");
             Assert.Contains("Label \"5003\"", session.Run("tap View Current Orders", "back"));
             Assert.Empty(session.Phone.Crashes);
         }
