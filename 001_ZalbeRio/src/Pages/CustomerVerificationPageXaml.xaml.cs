@@ -10,6 +10,6 @@ namespace ZalbeRio.Pages
     {
         protected CustomerVerificationPageXaml() // can't be instantiated
         {
-;        }
+        }
      }
 }

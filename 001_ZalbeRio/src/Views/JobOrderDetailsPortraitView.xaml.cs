@@ -19,8 +19,8 @@ namespace ZalbeRio.Views
         {
             jobOrder = viewModel.JobOrder;
             jobOrderDetailModel = viewModel;
-            // InitializeComponent must run before CustomerMap is touched, because the XAML creates
-            // that map.
+            // InitializeComponent must run before CustomerMap is touched, because it creates that
+            // map.
             InitializeComponent();
             BindingContext = viewModel;
             // A fixed starting region of one mile radius; the pin setters below move away from it

@@ -14,7 +14,7 @@ namespace ZalbeRio.Views
     {
         public JobOrderDetailsPortraitView()
         {
-            // Builds the XAML layout; named elements stay null until this call runs.
+            // Builds the layout (JobOrderDetailsPortraitView.Layout.cs); named elements stay null until this call runs.
             InitializeComponent();
         }
     }

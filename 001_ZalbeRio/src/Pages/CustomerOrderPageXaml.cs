@@ -6,10 +6,6 @@ using Plugin.Media.Abstractions;
 
 namespace ZalbeRio.Pages
 {
-    public partial class CustomerOrderItemPage : CustomerOrderItemPageXaml
-    {
-    }
-
     /// <summary>
     /// Fixes the generic base to CustomerOrderViewModel, so pages deriving from this type are bound
     /// to that model.

@@ -2,7 +2,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 #pragma warning disable 612, 618
 namespace ZalbeRio.Pages {
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("XamlG", "16.10.0.0")]
     public abstract class ApplicantDoumentsPageXaml : ZalbeRio.Pages.Base.ModelBoundContentPage<ZalbeRio.ViewModels.ApplicantDocumentListViewModel> {
     }
 }
