@@ -37,7 +37,7 @@ namespace ZalbeRio.Pages {
 
             // Initialize the TooBarItem
             ToolbarItems.Add(new ToolbarItem("Create Order", "add.png",
-                    async () => await connectivityService.ExecuteIfConnected(async () => await ((FlyoutPage)app.RootPage).Detail.Navigation.PushAsync(new OrderCreatePage())),
+                    async () => await connectivityService.ExecuteIfConnected(async () => await app.RootPage.Detail.Navigation.PushAsync(new OrderCreatePage())),
                     ToolbarItemOrder.Default, 0));
 
             ToolbarItems.Add(new ToolbarItem("Call RenreFen", "phone_white.png", async () => await PhoneUtils.CallRenreFen(), ToolbarItemOrder.Default, 0));
@@ -96,7 +96,7 @@ namespace ZalbeRio.Pages {
                     case "timeConfirmationsOverdue":
                          // Pushes onto the flyout detail stack rather than this page's Navigation,
                          // unlike the orderFilled case.
-                         await ((FlyoutPage)app.RootPage).Detail.Navigation.PushAsync(new TimeConfirmationsPage());
+                         await app.RootPage.Detail.Navigation.PushAsync(new TimeConfirmationsPage());
                          parameters.Clear();
                         break;
 

@@ -310,7 +310,7 @@ namespace ZalbeRio.Pages {
         private static string Translate(string key) {
             var extension = new TranslateExtension { Text = key };
             // No service provider is passed.
-            return (string)((IMarkupExtension)extension).ProvideValue(null);
+            return (string)extension.ProvideValue(null);
         }
 
         private Style FindStyle(string key) {

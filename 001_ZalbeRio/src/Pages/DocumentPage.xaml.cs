@@ -355,7 +355,7 @@ namespace ZalbeRio.Pages
             }
             catch (Exception ex)
             {
-                await DisplayAlert("Error", ex.Message.ToString(), "Ok");
+                await DisplayAlert("Error", ex.Message, "Ok");
             }
         }
         private async void TakePhotoButton_Clicked(object sender, EventArgs e)
@@ -392,7 +392,7 @@ namespace ZalbeRio.Pages
                 }
                 catch (Exception ex)
                 {
-                    await DisplayAlert("Error", ex.Message.ToString(), "Ok");
+                    await DisplayAlert("Error", ex.Message, "Ok");
                 }
 
                 // The prompt for the second photo appears even if the first capture was cancelled
@@ -431,7 +431,7 @@ namespace ZalbeRio.Pages
                 }
                 catch (Exception ex)
                 {
-                    await DisplayAlert("Error", ex.Message.ToString(), "Ok");
+                    await DisplayAlert("Error", ex.Message, "Ok");
                 }
             }
             else if (!string.IsNullOrEmpty(Type) && Type == "Passport")
@@ -463,7 +463,7 @@ namespace ZalbeRio.Pages
                 }
                 catch (Exception ex)
                 {
-                    await DisplayAlert("Error", ex.Message.ToString(), "Ok");
+                    await DisplayAlert("Error", ex.Message, "Ok");
                 }
 
                 await DisplayAlert("Information", "Please Take 2nd Photo", "OK");
@@ -497,7 +497,7 @@ namespace ZalbeRio.Pages
                 }
                 catch (Exception ex)
                 {
-                    await DisplayAlert("Error", ex.Message.ToString(), "Ok");
+                    await DisplayAlert("Error", ex.Message, "Ok");
                 }
             }
             else
@@ -535,7 +535,7 @@ namespace ZalbeRio.Pages
                     }
                 catch (Exception ex)
                 {
-                    await DisplayAlert("Error", ex.Message.ToString(), "Ok");
+                    await DisplayAlert("Error", ex.Message, "Ok");
                 }
             }
         }

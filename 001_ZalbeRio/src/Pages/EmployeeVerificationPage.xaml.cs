@@ -7,7 +7,7 @@ using Xamarin.Forms.Xaml;
 
 namespace ZalbeRio.Pages
 {
-    [XamlCompilationAttribute(XamlCompilationOptions.Compile)]
+    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class EmployeeVerificationPage : EmployeeVerificationPageXaml
     {
         public EmployeeVerificationPage()

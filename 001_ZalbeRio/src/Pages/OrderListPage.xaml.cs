@@ -19,11 +19,8 @@ namespace ZalbeRio.Pages
             ToolbarItems.Add(new ToolbarItem("Create Order", "add.png", async () =>
             {
                 // Create Order is pushed onto the flyout's Detail stack, not this page's
-                // Navigation. The cast throws unless RootPage is a FlyoutPage.
-                var mainpage = (Xamarin.Forms.FlyoutPage)App.Current.RootPage;
-                var nav = mainpage.Detail;
-
-                await nav.Navigation.PushAsync(new OrderCreatePage());
+                // Navigation.
+                await App.Current.RootPage.Detail.Navigation.PushAsync(new OrderCreatePage());
             }));
 
             ToolbarItems.Add(new ToolbarItem("Call RenreFen", "phone_white.png", async () =>

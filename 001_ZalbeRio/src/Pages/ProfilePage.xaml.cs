@@ -40,10 +40,9 @@ namespace ZalbeRio.Pages
         {
             // The cast throws if this handler is wired to anything other than a Button.
             Button bt = (Button)sender;
-            ProfileResponse po = new ProfileResponse();
             // The button's CommandParameter is bound to ProfileView, so this is the same object
             // the editors and picker write into, not a copy.
-            po = (ProfileResponse)bt.CommandParameter;
+            ProfileResponse po = (ProfileResponse)bt.CommandParameter;
             // Checks run in this order and stop at the first empty field, so only one alert is
             // shown per tap.
             if (po.ZipCode == "" || po.ZipCode == null)
@@ -69,7 +68,7 @@ namespace ZalbeRio.Pages
             }
             // UserId is set from the signed-in identity just before sending, after all checks
             // pass.
-            po.UserId = new Guid(Convert.ToString(App.Current.Services.IdentityService.Id));
+            po.UserId = App.Current.Services.IdentityService.Id;
             await viewModel.UpdateProfile(po);
             // Reloading after the update makes the page show what was saved.
             await viewModel.LoadDataAsync();

@@ -136,10 +136,7 @@ namespace ZalbeRio.Pages
                         // caching or showing a page.
                         if(val)
                         {
-                            var deleteUserID = identityService.Id;
-                            var deleteUserType = identityService.IsEmployee;
-
-                            await apiService.DisableAccount(deleteUserID, deleteUserType);
+                            await apiService.DisableAccount(identityService.Id, identityService.IsEmployee);
                             await authenticationService.Logout();
                             app.GoToUnauthenticatedHome();
                         }

@@ -347,7 +347,6 @@ namespace ZalbeRio.Pages
         private async Task<string> OnSubmitEmp2()
         {
             string email = EmailButton.Text.Trim();
-            string password = PasswordButton.Text;
             
   
             // A non-null lookup means the email is already registered, and nothing is created in

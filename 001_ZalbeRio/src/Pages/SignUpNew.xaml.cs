@@ -65,7 +65,6 @@ namespace ZalbeRio.Pages
             InitializeComponent();
 
             BindingContext = new CostCenterViewModel();
-            var viewModel = (CostCenterViewModel)BindingContext;
 
             this.authenticationService = App.Current.Services.AuthenticationService;
             PasswordButton.Focused += PasswordButtonFocused;
@@ -170,8 +169,7 @@ namespace ZalbeRio.Pages
 
             if (FCenter.SelectedItem is FranchiseResult franchise)
             {
-                var guid = franchise.Id;
-                franId= guid;
+                franId= franchise.Id;
 
             }
 
@@ -181,8 +179,7 @@ namespace ZalbeRio.Pages
         {
             if (CCenter.SelectedItem is CC costCenter)
             {
-                var guid = costCenter.Id;
-                ccId= guid;
+                ccId= costCenter.Id;
             }
         }
 

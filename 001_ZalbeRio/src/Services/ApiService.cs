@@ -43,8 +43,7 @@ namespace ZalbeRio.Services
 
                 var jsonContent= await request.Content.ReadAsStringAsync();
 
-                var httpResponse = new HttpResponse();
-                response = JsonConvert.DeserializeObject<bool>(jsonContent);
+                    response = JsonConvert.DeserializeObject<bool>(jsonContent);
 
                 return response;
             }
@@ -70,7 +69,6 @@ namespace ZalbeRio.Services
 
             var jsonContent = await req.Content.ReadAsStringAsync();
 
-            var httpResponse = new HttpResponse();
             var result = JsonConvert.DeserializeObject<bool>(jsonContent);
 
             return result;
@@ -626,8 +624,7 @@ namespace ZalbeRio.Services
         public async Task<HttpResponse> UpdateProfile(ProfileResponse model)
         {
             // No callback is given, so only what SendAsync fills in by itself is returned.
-            var HttpResponse = await SendAsync<HttpResponse>("employees/UpdateProfile", HttpMethod.Post, model, null);
-            return HttpResponse;
+            return await SendAsync<HttpResponse>("employees/UpdateProfile", HttpMethod.Post, model, null);
         }
 
         /// <summary>

@@ -133,12 +133,12 @@ namespace ZalbeRio.ViewModels
         public async Task<bool> LoadDocumentAsync(ApplicantDocuments data, bool isPDF = false)
         {
             DocumentPage page2 = new DocumentPage(data);
-            await((FlyoutPage)app.RootPage).Detail.Navigation.PushAsync(page2);
+            await app.RootPage.Detail.Navigation.PushAsync(page2);
             return true;
         }
         public async void BackToHome()
         {
-            await ((FlyoutPage)app.RootPage).Detail.Navigation.PopToRootAsync();
+            await app.RootPage.Detail.Navigation.PopToRootAsync();
         }
     }
 }

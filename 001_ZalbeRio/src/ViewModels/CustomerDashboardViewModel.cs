@@ -83,7 +83,7 @@ namespace ZalbeRio.ViewModels
                     // DateTime.MaxValue leaves the range open-ended, so every shift from today on
                     // is shown.
                     orderListPage.SetDates(DateTime.Now.Date, DateTime.MaxValue);
-                    await ((FlyoutPage)app.RootPage).Detail.Navigation.PushAsync(orderListPage);
+                    await app.RootPage.Detail.Navigation.PushAsync(orderListPage);
                 });
             });
 
@@ -92,7 +92,7 @@ namespace ZalbeRio.ViewModels
                 await this.connectivityService.ExecuteIfConnected(async () =>
                 {
                     var page = new TimeConfirmationsPage();
-                    await ((FlyoutPage)app.RootPage).Detail.Navigation.PushAsync(page);
+                    await app.RootPage.Detail.Navigation.PushAsync(page);
                 });
             }, () => Summary?.UnconfirmedTimeSlips > 0);
         }

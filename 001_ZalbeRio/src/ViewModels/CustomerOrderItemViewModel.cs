@@ -374,7 +374,7 @@ namespace ZalbeRio.ViewModels
                 Analytics.TrackEvent("Cancelled Order Item");
                 // On success the page is popped and IsUpdating stays true, so the controls are
                 // never unlocked on a page being closed.
-                await ((FlyoutPage)app.RootPage).Detail.Navigation.PopAsync();
+                await app.RootPage.Detail.Navigation.PopAsync();
             }
             else
             {
@@ -388,7 +388,7 @@ namespace ZalbeRio.ViewModels
             // The record is marked before the confirmation page opens; this marker is set on the
             // in-memory object only.
             OrderFullfillment.TimeRecord = "ZalbeRio";
-            ((FlyoutPage)app.RootPage).Detail.Navigation.PushAsync(new TimeConfirmationPage(OrderFullfillment));
+            app.RootPage.Detail.Navigation.PushAsync(new TimeConfirmationPage(OrderFullfillment));
         }
 
 
@@ -438,7 +438,7 @@ namespace ZalbeRio.ViewModels
                     }
                     );
                 
-                await ((FlyoutPage)app.RootPage).Detail.Navigation.PopAsync();
+                await app.RootPage.Detail.Navigation.PopAsync();
             }
 
         }

@@ -197,7 +197,7 @@ namespace ZalbeRio.ViewModels
             if (!response.HasErrors)
             {
                 Analytics.TrackEvent("Cancelled Order");
-                await ((FlyoutPage)app.RootPage).Detail.Navigation.PopAsync();
+                await app.RootPage.Detail.Navigation.PopAsync();
             }
             else
             {
@@ -210,7 +210,7 @@ namespace ZalbeRio.ViewModels
             if (orderHeader == null)
                 return;
 
-            await ((FlyoutPage)app.RootPage).Detail.Navigation.PushAsync(new OrderCreatePage(orderHeader));
+            await app.RootPage.Detail.Navigation.PushAsync(new OrderCreatePage(orderHeader));
         }
 
         public async Task CopyAsync()
@@ -247,8 +247,8 @@ namespace ZalbeRio.ViewModels
                     // The page for the new order is built before the current order page is popped,
                     // then pushed in its place.
                     var page = new CustomerOrderPage(response.OrderHeader);
-                    await ((FlyoutPage)app.RootPage).Detail.Navigation.PopAsync();
-                    await ((FlyoutPage)app.RootPage).Detail.Navigation.PushAsync(page);
+                    await app.RootPage.Detail.Navigation.PopAsync();
+                    await app.RootPage.Detail.Navigation.PushAsync(page);
                 }
             }
             catch (Exception)

@@ -259,7 +259,7 @@ namespace ZalbeRio.ViewModels
             app = App.Current;
             apiService = app.Services.ApiService;
             identityService = app.Services.IdentityService;
-            connectivityService = (IConnectivityService)app.Services.ConnectivityService;
+            connectivityService = app.Services.ConnectivityService;
             TodaysJobsRefreshCommand = new Command(async () => await LoadDataAsync());
 
             ViewNextJobCommand = new Command((async () =>
@@ -268,7 +268,7 @@ namespace ZalbeRio.ViewModels
                 {
                     var isLocationPermissionGranted = await JobOrderDetailsPage.CheckPermissionsAsync();
                     var page = new JobOrderDetailsPage(nextJobOriginalData, isLocationPermissionGranted);
-                    await ((FlyoutPage)app.RootPage).Detail.Navigation.PushAsync(page);
+                    await app.RootPage.Detail.Navigation.PushAsync(page);
                 }
             }));
 
@@ -277,7 +277,7 @@ namespace ZalbeRio.ViewModels
                 var page = new JobListPage();
                 // DateTime.MaxValue as the end date leaves the schedule open-ended from today.
                 page.SetDates(DateTime.Today, DateTime.MaxValue);
-                await ((FlyoutPage)app.RootPage).Detail.Navigation.PushAsync(page);
+                await app.RootPage.Detail.Navigation.PushAsync(page);
             });
             StartTripCommond = new Command(async () =>
             {
@@ -330,7 +330,7 @@ namespace ZalbeRio.ViewModels
                 await connectivityService.ExecuteIfConnected(async () =>
                 {
                     var page = new OverdueTimeSlipsPage();
-                    await ((FlyoutPage)app.RootPage).Detail.Navigation.PushAsync(page);
+                    await app.RootPage.Detail.Navigation.PushAsync(page);
                 });
             }, () => HasOverdueTimeslips);
             DashboardCountCommond = new Command(async () =>
@@ -341,17 +341,17 @@ namespace ZalbeRio.ViewModels
             GoNotifications = new Command(async () =>
             {
                 var page = new NotificationsListPage();
-                await ((FlyoutPage)app.RootPage).Detail.Navigation.PushAsync(page);
+                await app.RootPage.Detail.Navigation.PushAsync(page);
             });
             SearchAvailableJobsCommand = new Command(async () =>
             {
                 var page = new AvailableJobSearchPage();
-                await ((FlyoutPage)app.RootPage).Detail.Navigation.PushAsync(page);
+                await app.RootPage.Detail.Navigation.PushAsync(page);
             });
             SearchUpCommingJobsCommand = new Command(async () =>
             {
                     var page = new UpCommmingJobSearchPage();
-                    await ((FlyoutPage)app.RootPage).Detail.Navigation.PushAsync(page);
+                    await app.RootPage.Detail.Navigation.PushAsync(page);
             });
 
             PunchInCommand = new Command(async () =>
@@ -502,7 +502,7 @@ namespace ZalbeRio.ViewModels
             var page = new ApplicantDoumentsPage();
            
 
-           await((FlyoutPage)app.RootPage).Detail.Navigation.PushAsync(page);
+           await app.RootPage.Detail.Navigation.PushAsync(page);
         }
 
         public async Task LoadDataAsync()
@@ -555,7 +555,7 @@ namespace ZalbeRio.ViewModels
 
         public async Task<bool> IsNewApplicantDocumentsAvailable()
         {
-            Guid employeeID = (Guid)identityService.Id;
+            Guid employeeID = identityService.Id;
             var res= await apiService.IsNewApplicantDocumentsAvailable(employeeID.ToString());
             OnPropertyChanged(nameof(IsNewDocAvailable));
             return res;
@@ -566,7 +566,7 @@ namespace ZalbeRio.ViewModels
             
             try
             {
-                Guid employeeID = (Guid)identityService.Id;
+                Guid employeeID = identityService.Id;
                 var response = await apiService.GetEmployeeSummaryAsync(employeeID.ToString());
                 if (!response.HasErrors)
                 {
@@ -665,7 +665,7 @@ namespace ZalbeRio.ViewModels
         {
             try
             {
-                Guid employeeID = (Guid)identityService.Id;
+                Guid employeeID = identityService.Id;
                 // Up to 50 driver jobs for today. The last flag (false) asks for outbound trips;
                 // LoadReturnDriverNextJobAsync passes true for return trips.
                 var response = await apiService.GetJobOrders(DateTime.Now.Date, DateTime.Now.Date.AddDays(1), 0, 50, true, true, false);
@@ -821,7 +821,7 @@ namespace ZalbeRio.ViewModels
         }
         private async Task<bool> LoadReturnDriverNextJobAsync()
         {
-            Guid employeeID = (Guid)identityService.Id;
+            Guid employeeID = identityService.Id;
             var response = await apiService.GetJobOrders(DateTime.Now.Date, DateTime.Now.Date.AddDays(1), 0, 50, true, true, true);
           
             if (!response.HasErrors && response.JobOrders != null)
@@ -1340,7 +1340,7 @@ namespace ZalbeRio.ViewModels
                 var listObject = nextJobOriginalDataList.Where(x => x.Id == Id && x.IsReturn == returntrip).FirstOrDefault();
                 var isLocationPermissionGranted = await JobOrderDetailsPage.CheckPermissionsAsync();
                 var page = new JobOrderDetailsPage(listObject, isLocationPermissionGranted, true);
-                await ((FlyoutPage)app.RootPage).Detail.Navigation.PushAsync(page);
+                await app.RootPage.Detail.Navigation.PushAsync(page);
             }
         }
 

@@ -146,7 +146,7 @@ namespace ZalbeRio.ViewModels
                 return;
 
             IsBusy = true;
-            var navigation = ((FlyoutPage)app.RootPage).Detail.Navigation;
+            var navigation = app.RootPage.Detail.Navigation;
             if (orderHeader == null)
             {
                 var response = await apiService.CreateOrder(items);

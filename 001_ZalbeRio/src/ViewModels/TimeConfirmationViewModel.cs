@@ -201,7 +201,7 @@ namespace ZalbeRio.ViewModels
                 Analytics.TrackEvent("Approved Time Slip", null);
 
                 // send the user back to the previous screen.
-                await ((FlyoutPage)app.RootPage).Detail.Navigation.PopAsync();
+                await app.RootPage.Detail.Navigation.PopAsync();
             }
             else
             {

@@ -134,7 +134,7 @@ namespace ZalbeRio.ViewModels
                             EmployeeZip = nextJobs.EmployeeZip,
                             DriverPunchoutTime = nextJobs.DriverPuncOutTime,
                             DriverPuncInTime = nextJobs.DriverPuncInTime,
-                            BreakEntry = (nextJobs.PunchedOut) ? nextJobs.Break ?? 0 : (double)(0.5),
+                            BreakEntry = (nextJobs.PunchedOut) ? nextJobs.Break ?? 0 : 0.5,
                             IsCombineOrder = nextJobs.CombineItemList.Count > 0,
                             CombineOrderCount = nextJobs.CombineItemList.Count,
                             IsReturn = nextJobs.IsReturn,
@@ -195,7 +195,7 @@ namespace ZalbeRio.ViewModels
                                 EndText = nextJobss.IsReturn ? (nextJobss.DriverReturnPunchedOut ? "Trip Ended" : "End Trip") : (nextJobss.DriverPunchedOut ? "Trip Ended" : "End Trip"),
                                 EndbuttonColour = nextJobss.IsReturn ? (nextJobss.DriverReturnPunchedOut ? "LightGray" : "Red") : (nextJobss.DriverPunchedOut ? "LightGray" : "Red"),
                                 EndTextColour = nextJobss.IsReturn ? (nextJobss.DriverReturnPunchedOut ? "Green" : "White") : (nextJobss.DriverPunchedOut ? "Green" : "White"),
-                                BreakEntry = (nextJobss.PunchedOut) ? nextJobss.Break ?? 0 : (double)(0.5),
+                                BreakEntry = (nextJobss.PunchedOut) ? nextJobss.Break ?? 0 : 0.5,
                             }).ToList()
                         });
                         // Copying into a new list runs the deferred Select once here. Later reads
@@ -238,9 +238,7 @@ namespace ZalbeRio.ViewModels
 
                 JobOrderDetailsPage page = new JobOrderDetailsPage(listObject, checkPermissions,true);
         
-                // This assumes the root page is a FlyoutPage. Any other root gives a null
-                // reference here.
-                await (app.RootPage as FlyoutPage).Detail.Navigation.PushAsync(page);            
+                await app.RootPage.Detail.Navigation.PushAsync(page);            
             }
         }
     }

@@ -305,7 +305,7 @@ namespace ZalbeRio.Views
                 IsPullToRefreshEnabled = true,
                 SeparatorColor = accentColor
             };
-            ArbeitsEinträgeList.SetBinding(ItemsView<Cell>.ItemsSourceProperty, "JobOrder.CombineItemList");
+            ArbeitsEinträgeList.SetBinding(ListView.ItemsSourceProperty, "JobOrder.CombineItemList");
 
             var templateLoader = new CombineItemTemplateLoader();
             var combineItemTemplate = new DataTemplate(templateLoader.LoadDataTemplate);
