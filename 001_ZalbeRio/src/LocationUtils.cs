@@ -4,16 +4,15 @@ namespace ZalbeRio
 {
     static class LocationUtils
     {
-        private const double piX = 3.141592653589793;
         // radius in km
         private const double radius = 6378.16;
 
         /// <summary>
-        /// Converts degrees to radians, e.g. 180 gives piX.
+        /// Converts degrees to radians, e.g. 180 gives Math.PI.
         /// </summary>
         private static double Radians(double x)
         {
-            return x * piX / 180;
+            return x * Math.PI / 180;
         }
 
         public static double MilesBetweenLocations(double lon1, double lat1, double lon2, double lat2)

@@ -84,7 +84,7 @@ namespace ZalbeRio.Pages {
             activityIndicator.SetBinding(VisualElement.IsVisibleProperty, "ShowActivityIndicator");
             activityIndicator.SetBinding(ActivityIndicator.IsRunningProperty, "ShowActivityIndicator");
             AbsoluteLayout.SetLayoutFlags(activityIndicator, AbsoluteLayoutFlags.PositionProportional);
-            AbsoluteLayout.SetLayoutBounds(activityIndicator, new Rectangle(0.5, 0.5, -1, -1));
+            AbsoluteLayout.SetLayoutBounds(activityIndicator, new Rectangle(0.5, 0.5, AbsoluteLayout.AutoSize, AbsoluteLayout.AutoSize));
             rootLayout.Children.Add(activityIndicator);
 
             var scrollView = new ScrollView();

@@ -149,7 +149,7 @@ namespace ZalbeRio.Pages
                 HasShadow = true,
                 CornerRadius = 50,
                 HeightRequest = 1100,
-                BackgroundColor = Color.FromRgba(255, 255, 255, 255),
+                BackgroundColor = Color.White,
 
             };
 
@@ -187,7 +187,7 @@ namespace ZalbeRio.Pages
                 Text = "Welcome to RenreFen.",
                 FontSize = 24,
                 FontAttributes = FontAttributes.Bold,
-                TextColor = Color.FromRgba(0, 0, 0, 255),
+                TextColor = Color.Black,
                 HorizontalOptions = LayoutOptions.CenterAndExpand
             };
             Grid.SetRow(label, 0);
@@ -259,7 +259,7 @@ namespace ZalbeRio.Pages
                 Margin = new Thickness(0, -40, 0, 40),
                 Text = "Send Code",
                 BackgroundColor = Color.FromRgba(0, 99, 0, 255),
-                TextColor = Color.FromRgba(255, 255, 255, 255),
+                TextColor = Color.White,
                 HorizontalOptions = LayoutOptions.EndAndExpand,
                 WidthRequest = 120,
                 HeightRequest = 13
@@ -304,7 +304,7 @@ namespace ZalbeRio.Pages
             {
                 Text = "Verify",
                 BackgroundColor = Color.FromRgba(0, 99, 0, 255),
-                TextColor = Color.FromRgba(255, 255, 255, 255),
+                TextColor = Color.White,
                 IsVisible = false
             };
             Grid.SetColumn(VerifyPhButton, 1);
@@ -314,7 +314,7 @@ namespace ZalbeRio.Pages
             ReSendPhButton = new Button
             {
                 Text = "Re-send",
-                BackgroundColor = Color.FromRgba(255, 255, 255, 255),
+                BackgroundColor = Color.White,
                 TextColor = Color.FromRgba(0, 99, 0, 255),
                 BorderColor = Color.Black,
                 IsVisible = false
@@ -500,7 +500,7 @@ namespace ZalbeRio.Pages
                 Text = "Create",
                 BackgroundColor = Color.FromRgba(0, 99, 0, 255),
                 CornerRadius = 20,
-                TextColor = Color.FromRgba(255, 255, 255, 255)
+                TextColor = Color.White
             };
             Grid.SetRow(CreateCustButton, 10);
             CreateCustButton.Clicked += GoToSignUp;
@@ -599,7 +599,7 @@ namespace ZalbeRio.Pages
                 Text = "Create",
                 BackgroundColor = Color.FromRgba(0, 99, 0, 255),
                 CornerRadius = 20,
-                TextColor = Color.FromRgba(255, 255, 255, 255),
+                TextColor = Color.White,
                 IsVisible = false
             };
             Grid.SetRow(CreateEmpButton, 11);
@@ -644,7 +644,7 @@ namespace ZalbeRio.Pages
                 Color = Color.Black
             };
             AbsoluteLayout.SetLayoutFlags(activityIndicator, AbsoluteLayoutFlags.PositionProportional);
-            AbsoluteLayout.SetLayoutBounds(activityIndicator, new Rectangle(0.5, 0.5, -1, -1));
+            AbsoluteLayout.SetLayoutBounds(activityIndicator, new Rectangle(0.5, 0.5, AbsoluteLayout.AutoSize, AbsoluteLayout.AutoSize));
             activityIndicator.VerticalOptions = LayoutOptions.EndAndExpand;
             activityIndicator.HorizontalOptions = LayoutOptions.Center;
             activityIndicator.WidthRequest = 200; // Set the width you want
