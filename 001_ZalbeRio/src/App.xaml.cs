@@ -67,7 +67,7 @@ namespace ZalbeRio
                     typeof(Crashes), typeof(Analytics));
 
 
-                await DataAsync();
+                await CheckForUpdateAsync();
             }
             catch (Exception ex)
             {
@@ -75,21 +75,21 @@ namespace ZalbeRio
             }
         }
 
-        public async Task DataAsync()
+        public async Task CheckForUpdateAsync()
         {
             try
             {
                 var buildNumber = AppInfo.BuildString;
 
-                var Accesscode = await apiService.GetApplicationMain();
-                if (Accesscode != null)
+                var applicationMainResponse = await apiService.GetApplicationMain();
+                if (applicationMainResponse != null)
                 {
 
                     if (Device.RuntimePlatform.Equals("Android"))
                     {
                         // Both values must parse as integers; if either does not, no prompt is
                         // shown. Any difference, older or newer, triggers it.
-                        if (int.TryParse(Accesscode.applicationMains.AndroidReleaseNumber, out int items1) && int.TryParse(buildNumber, out int build) && items1 != build)
+                        if (int.TryParse(applicationMainResponse.applicationMains.AndroidReleaseNumber, out int androidRelease) && int.TryParse(buildNumber, out int currentBuild) && androidRelease != currentBuild)
                         {
 
                             var answer = await App.Current.MainPage.DisplayAlert("Update Required", "To get the best app experience, kindly update to the latest version available.", "OK", "Cancel");
@@ -104,7 +104,7 @@ namespace ZalbeRio
                     }
                     else
                     {
-                        if (Device.RuntimePlatform.Equals("iOS") && int.TryParse(Accesscode.applicationMains.AppleIosReleaseNumber, out int items2) && int.TryParse(buildNumber, out int build1) && items2 != build1)
+                        if (Device.RuntimePlatform.Equals("iOS") && int.TryParse(applicationMainResponse.applicationMains.AppleIosReleaseNumber, out int iosRelease) && int.TryParse(buildNumber, out int currentBuild) && iosRelease != currentBuild)
                         {
                             var answer = await App.Current.MainPage.DisplayAlert("Update Required", "To get the best app experience, kindly update to the latest version available.", "OK", "Cancel");
                             if (answer == true)

@@ -17,12 +17,12 @@ namespace ZalbeRio
 
         public static double MilesBetweenLocations(double lon1, double lat1, double lon2, double lat2)
         {
-            double dLat = Radians(lon2 - lon1);
-            double dLon = Radians(lat2 - lat1);
+            double dLon = Radians(lon2 - lon1);
+            double dLat = Radians(lat2 - lat1);
 
-            double a = Math.Sin(dLon / 2) * Math.Sin(dLon / 2) +
+            double a = Math.Sin(dLat / 2) * Math.Sin(dLat / 2) +
                     Math.Cos(Radians(lat1)) * Math.Cos(Radians(lat2)) *
-                    Math.Sin(dLat / 2) * Math.Sin(dLat / 2);
+                    Math.Sin(dLon / 2) * Math.Sin(dLon / 2);
 
             double c = 2 * Math.Atan2(Math.Sqrt(a), Math.Sqrt(1 - a));
 

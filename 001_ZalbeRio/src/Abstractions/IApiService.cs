@@ -56,7 +56,7 @@ namespace ZalbeRio.Abstractions
         Task<JobOrdersResponse> GetOverdueEmployeeTimeslipsAsync();
         Task<EmployeeSummaryResponse> GetEmployeeSummaryAsync(string employeeId);
         Task<ProfileImageResponse> GetEmployeeProfileImageAsync(Guid employeeId);
-        Task<HttpResponse> DisableAccount(Guid Id, bool Flag);
+        Task<HttpResponse> DisableAccount(Guid Id, bool isEmployee);
         Task<DateTimeResponse> PunchIn(Guid jobOrderId);
         /// <summary>
         /// IsReturn defaults to false, so callers that omit it get the non-return punch.

@@ -35,16 +35,16 @@ namespace ZalbeRio.Pages
             {
                 return;
             }
-                ApplicantDocuments selectedContact = ((ListView)sender).SelectedItem as ApplicantDocuments;
+                ApplicantDocuments selectedDocument = ((ListView)sender).SelectedItem as ApplicantDocuments;
             // Only PDF and HTML documents open; any other DataType falls through, and the
             // selection is still cleared so the same row can be tapped again.
-            switch (selectedContact.DataType)
+            switch (selectedDocument.DataType)
             {
                 case "application/pdf":
-                    await this.viewModel.LoadDocumentAsync(selectedContact, true);
+                    await this.viewModel.LoadDocumentAsync(selectedDocument, true);
                     break;
                 case "text/html":
-                    await this.viewModel.LoadDocumentAsync(selectedContact, true);
+                    await this.viewModel.LoadDocumentAsync(selectedDocument, true);
                     break;
 
             }

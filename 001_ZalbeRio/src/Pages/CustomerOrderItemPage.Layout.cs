@@ -24,12 +24,12 @@ namespace ZalbeRio.Pages {
         /// </summary>
         private void InitializeComponent() {
             if (global::Xamarin.Forms.Internals.ResourceLoader.IsEnabled) {
-                global::Xamarin.Forms.Internals.ResourceLoader.ResourceLoadingQuery cue = new global::Xamarin.Forms.Internals.ResourceLoader.ResourceLoadingQuery() {
+                global::Xamarin.Forms.Internals.ResourceLoader.ResourceLoadingQuery query = new global::Xamarin.Forms.Internals.ResourceLoader.ResourceLoadingQuery() {
                         AssemblyName = typeof(CustomerOrderItemPage).GetTypeInfo().Assembly.GetName(),
                         ResourcePath = "Pages/CustomerOrderItemPage.xaml",
                         Instance = this,
                     };
-                if (global::Xamarin.Forms.Internals.ResourceLoader.CanProvideContentFor(cue)) {
+                if (global::Xamarin.Forms.Internals.ResourceLoader.CanProvideContentFor(query)) {
                     this.__InitComponentRuntime();
                     return;
                 }
@@ -59,16 +59,16 @@ namespace ZalbeRio.Pages {
             this.EmployeeImage = employeeImage;
             this.PositionPicker = positionPicker;
 
-            global::Xamarin.Forms.Internals.INameScope var_nameScope = global::Xamarin.Forms.Internals.NameScope.GetNameScope(this);
-            if ((var_nameScope == null)) {
-                var_nameScope = new global::Xamarin.Forms.Internals.NameScope();
+            global::Xamarin.Forms.Internals.INameScope nameScope = global::Xamarin.Forms.Internals.NameScope.GetNameScope(this);
+            if ((nameScope == null)) {
+                nameScope = new global::Xamarin.Forms.Internals.NameScope();
             }
-            global::Xamarin.Forms.Internals.NameScope.SetNameScope(this, var_nameScope);
-            var_nameScope.RegisterName("EmployeeImage", this.EmployeeImage);
+            global::Xamarin.Forms.Internals.NameScope.SetNameScope(this, nameScope);
+            nameScope.RegisterName("EmployeeImage", this.EmployeeImage);
             if ((this.EmployeeImage.StyleId == null)) {
                 this.EmployeeImage.StyleId = "EmployeeImage";
             }
-            var_nameScope.RegisterName("PositionPicker", this.PositionPicker);
+            nameScope.RegisterName("PositionPicker", this.PositionPicker);
             if ((this.PositionPicker.StyleId == null)) {
                 this.PositionPicker.StyleId = "PositionPicker";
             }

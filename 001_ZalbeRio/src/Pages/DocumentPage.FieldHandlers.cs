@@ -169,18 +169,18 @@ namespace ZalbeRio.Pages
         }
         private void UNICUnFocussed(object sender, FocusEventArgs e)
         {
-            string i94number = viewModel.UNICUnFocussed();
-            if (!string.IsNullOrEmpty(i94number))
+            string message = viewModel.UNICUnFocussed();
+            if (!string.IsNullOrEmpty(message))
             {
-                DisplayAlert("Information", i94number, "OK");
+                DisplayAlert("Information", message, "OK");
             }
         }
         private void UNICUnFocussedLaw(object sender, FocusEventArgs e)
         {
-            string i94number = viewModel.UNICUnFocussedLaw();
-            if (!string.IsNullOrEmpty(i94number))
+            string message = viewModel.UNICUnFocussedLaw();
+            if (!string.IsNullOrEmpty(message))
             {
-                DisplayAlert("Information", i94number, "OK");
+                DisplayAlert("Information", message, "OK");
             }
         }
         private void IdSelectionChanged(object sender, EventArgs e)

@@ -558,8 +558,8 @@ namespace ZalbeRio.Pages
         }
         private void W4FORMEitherZeroOrMultipleOf2000Command(object sender, FocusEventArgs e)
         {
-            var Message = viewModel.W4FORMEitherZeroOrMultipleOf2000();
-            if (!Message)
+            var isValid = viewModel.W4FORMEitherZeroOrMultipleOf2000();
+            if (!isValid)
             {
                 // The alert is not awaited. The handler returns at once while the message shows,
                 // and the entered value is not reset.
@@ -568,8 +568,8 @@ namespace ZalbeRio.Pages
         }
         private void W4FORMEitherZeroOrMultipleOf500Command(object sender, FocusEventArgs e)
         {
-            var Message = viewModel.W4FORMEitherZeroOrMultipleOf500();
-            if (!Message)
+            var isValid = viewModel.W4FORMEitherZeroOrMultipleOf500();
+            if (!isValid)
             {
                 DisplayAlert("Information", "Can only enter Zero or multiple of 500.", "OK");
             }

@@ -33,9 +33,9 @@ namespace ZalbeRio.Pages {
 
       var jobOrder = (JobOrder)e.Item;
 
-      var isGM = await JobOrderDetailsPage.CheckPermissionsAsync();
+      var hasLocationPermission = await JobOrderDetailsPage.CheckPermissionsAsync();
 
-      await Navigation.PushAsync( new JobOrderDetailsPage(jobOrder, isGM, false) );
+      await Navigation.PushAsync( new JobOrderDetailsPage(jobOrder, hasLocationPermission, false) );
 
     }
 

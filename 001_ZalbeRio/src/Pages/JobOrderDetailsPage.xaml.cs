@@ -34,10 +34,9 @@ namespace ZalbeRio.Pages
         JobOrder jobOrder = null;
 
         /// <summary>
-        /// Hides the inherited member; the views built in SetToLandscapeView and SetToPortraitView
-        /// receive this instance.
+        /// The views built in SetToLandscapeView and SetToPortraitView receive this instance.
         /// </summary>
-        private new JobOrderDetailsViewModel viewModel;
+        private JobOrderDetailsViewModel viewModel;
         /// <summary>
         /// Orientation of the view currently in Content; SetView rebuilds only when the service
         /// reports a different one.

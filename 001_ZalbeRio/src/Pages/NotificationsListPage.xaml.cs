@@ -26,8 +26,8 @@ namespace ZalbeRio.Pages
         {
             // The tapped item must be a Models.JobOrder, or this cast throws InvalidCastException.
             var jobOrder = (Models.JobOrder)e.Item;
-            var canMakeChanges = await JobOrderDetailsPage.CheckPermissionsAsync();
-            await Navigation.PushAsync(new JobOrderDetailsPage(jobOrder, canMakeChanges, false));
+            var hasLocationPermission = await JobOrderDetailsPage.CheckPermissionsAsync();
+            await Navigation.PushAsync(new JobOrderDetailsPage(jobOrder, hasLocationPermission, false));
         }
 
         public async Task LoadDataAsync()

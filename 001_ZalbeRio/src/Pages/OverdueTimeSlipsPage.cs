@@ -32,11 +32,11 @@ namespace ZalbeRio.Pages
         public async void JobOrderTapped(Object sender, ItemTappedEventArgs e)
         {
             // The cast throws unless every list item is a JobOrder.
-            var index = (JobOrder)e.Item;
+            var jobOrder = (JobOrder)e.Item;
             // Checked on every tap, before the push, so the details page gets the current
             // permission result.
-            var canShowAdditionalDetails = await JobOrderDetailsPage.CheckPermissionsAsync();
-            await Navigation.PushAsync(new JobOrderDetailsPage(index, canShowAdditionalDetails, false));     //PushAsync if new page in stack, PushModalAsync if you want it to behave like a popup
+            var hasLocationPermission = await JobOrderDetailsPage.CheckPermissionsAsync();
+            await Navigation.PushAsync(new JobOrderDetailsPage(jobOrder, hasLocationPermission, false));     //PushAsync if new page in stack, PushModalAsync if you want it to behave like a popup
         }
     }
 }

@@ -131,10 +131,10 @@ namespace ZalbeRio.Pages
                         pages.Add(menuType, new Base.SnapNavigationPage(new ProfilePage()));
                         break;
                     case MenuType.DeleteAccount:
-                        var val = await DisplayAlert("Alert!", "Do you really want to Delete?", "Yes", "No");
+                        var confirmed = await DisplayAlert("Alert!", "Do you really want to Delete?", "Yes", "No");
                         // Only a "Yes" answer disables the account. Either answer returns without
                         // caching or showing a page.
-                        if(val)
+                        if(confirmed)
                         {
                             await apiService.DisableAccount(identityService.Id, identityService.IsEmployee);
                             await authenticationService.Logout();

@@ -153,7 +153,7 @@ namespace ZalbeRio.Pages
 
             };
 
-            var stackLayout = new Grid
+            var formGrid = new Grid
             {
                 HorizontalOptions = LayoutOptions.FillAndExpand,
                 VerticalOptions = LayoutOptions.FillAndExpand,
@@ -191,7 +191,7 @@ namespace ZalbeRio.Pages
                 HorizontalOptions = LayoutOptions.CenterAndExpand
             };
             Grid.SetRow(label, 0);
-            stackLayout.Children.Add(label);
+            formGrid.Children.Add(label);
 
             EmailFrame = new Frame
             {
@@ -218,7 +218,7 @@ namespace ZalbeRio.Pages
             emailgrid.Children.Add(EmailButton);
             EmailFrame.Content = emailgrid;
 
-            stackLayout.Children.Add(EmailFrame);
+            formGrid.Children.Add(EmailFrame);
 
             // Number Frame
             NumberFrame = new Frame
@@ -249,7 +249,7 @@ namespace ZalbeRio.Pages
             phoneLayout.Children.Add(PhoneButton);
             NumberFrame.Content = phoneLayout;
 
-            stackLayout.Children.Add(NumberFrame);
+            formGrid.Children.Add(NumberFrame);
 
 
             // Add CodeNoSendButton to the grid layout
@@ -266,7 +266,7 @@ namespace ZalbeRio.Pages
             };
             Grid.SetRow(CodeNoSendButton, 3);
             CodeNoSendButton.Clicked += OnSendPhoneCodeClicked;
-            stackLayout.Children.Add(CodeNoSendButton);
+            formGrid.Children.Add(CodeNoSendButton);
 
             // Add VerificationPhoneFrame to the grid layout
             VerificationPhoneFrame = new Frame
@@ -323,7 +323,7 @@ namespace ZalbeRio.Pages
             ReSendPhButton.Clicked += OnSendPhoneCodeClicked;
             VerificationPhoneGrid.Children.Add(ReSendPhButton);
             VerificationPhoneFrame.Content = VerificationPhoneGrid;
-            stackLayout.Children.Add(VerificationPhoneFrame);
+            formGrid.Children.Add(VerificationPhoneFrame);
 
 
             // Add PasswordFrame to the grid layout
@@ -350,7 +350,7 @@ namespace ZalbeRio.Pages
             PasswordButton.TextChanged += OnPasswordTextChanged;
 
             PasswordFrame.Content = PasswordButton;
-            stackLayout.Children.Add(PasswordFrame);
+            formGrid.Children.Add(PasswordFrame);
 
             PasswordReqFrame = new Frame
             {
@@ -369,7 +369,7 @@ namespace ZalbeRio.Pages
             };
             Grid.SetRow(passwordRequirementsLabel, 1);
             PasswordReqFrame.Content = passwordRequirementsLabel;
-            stackLayout.Children.Add(PasswordReqFrame);
+            formGrid.Children.Add(PasswordReqFrame);
 
             // Add ConfirmPasswordFrame to the grid layout
             ConfirmPasswordFrame = new Frame
@@ -394,7 +394,7 @@ namespace ZalbeRio.Pages
             ConfirmPasswordButton.TextChanged += OnConfirmPasswordTextChanged;
 
             ConfirmPasswordFrame.Content = ConfirmPasswordButton;
-            stackLayout.Children.Add(ConfirmPasswordFrame);
+            formGrid.Children.Add(ConfirmPasswordFrame);
 
 
             var GivenNameFrame = new Frame
@@ -418,7 +418,7 @@ namespace ZalbeRio.Pages
             GivenName.SetBinding(Entry.TextProperty, new Binding("FN"));
 
             GivenNameFrame.Content = GivenName;
-            stackLayout.Children.Add(GivenNameFrame);
+            formGrid.Children.Add(GivenNameFrame);
 
             var SurNameFrame = new Frame
             {
@@ -441,7 +441,7 @@ namespace ZalbeRio.Pages
             Surname.SetBinding(Entry.TextProperty, new Binding("LN"));
 
             SurNameFrame.Content = Surname;
-            stackLayout.Children.Add(SurNameFrame);
+            formGrid.Children.Add(SurNameFrame);
 
             var RoleFrame = new Frame
             {
@@ -467,7 +467,7 @@ namespace ZalbeRio.Pages
                     "Customer", "Employee"
                 };
             RoleFrame.Content = Role;
-            stackLayout.Children.Add(RoleFrame);
+            formGrid.Children.Add(RoleFrame);
 
             CustNoFrame = new Frame
             {
@@ -492,7 +492,7 @@ namespace ZalbeRio.Pages
             };
             CustNo.SetBinding(Entry.TextProperty, new Binding("CustNo"));
             CustNoFrame.Content = CustNo;
-            stackLayout.Children.Add(CustNoFrame);
+            formGrid.Children.Add(CustNoFrame);
 
             CreateCustButton = new Button
             {
@@ -504,7 +504,7 @@ namespace ZalbeRio.Pages
             };
             Grid.SetRow(CreateCustButton, 10);
             CreateCustButton.Clicked += GoToSignUp;
-            stackLayout.Children.Add(CreateCustButton);
+            formGrid.Children.Add(CreateCustButton);
 
             CancelCustButton = new Button
             {
@@ -517,7 +517,7 @@ namespace ZalbeRio.Pages
             };
             Grid.SetRow(CancelCustButton, 11);
             CancelCustButton.Clicked += OnCancel;
-            stackLayout.Children.Add(CancelCustButton);
+            formGrid.Children.Add(CancelCustButton);
 
             // Go back to login page
             GotoSignInCustLabel = new Label
@@ -526,16 +526,16 @@ namespace ZalbeRio.Pages
             };
             Grid.SetRow(GotoSignInCustLabel, 12);
 
-            var FormattedText = new FormattedString();
-            FormattedText.Spans.Add(new Span { Text = "Already have an account? " });
-            FormattedText.Spans.Add(new Span { Text = "Go back.", TextColor = Color.FromRgba(0, 99, 0, 255) });
+            var customerSignInText = new FormattedString();
+            customerSignInText.Spans.Add(new Span { Text = "Already have an account? " });
+            customerSignInText.Spans.Add(new Span { Text = "Go back.", TextColor = Color.FromRgba(0, 99, 0, 255) });
 
-            GotoSignInCustLabel.FormattedText = FormattedText;
+            GotoSignInCustLabel.FormattedText = customerSignInText;
 
-            var tapGestureRecognizer1 = new TapGestureRecognizer();
-            tapGestureRecognizer1.Tapped += OnSignInTapped;
-            GotoSignInCustLabel.GestureRecognizers.Add(tapGestureRecognizer1);
-            stackLayout.Children.Add(GotoSignInCustLabel);
+            var customerSignInTap = new TapGestureRecognizer();
+            customerSignInTap.Tapped += OnSignInTapped;
+            GotoSignInCustLabel.GestureRecognizers.Add(customerSignInTap);
+            formGrid.Children.Add(GotoSignInCustLabel);
 
             FranchiseFrame = new Frame
             {
@@ -563,7 +563,7 @@ namespace ZalbeRio.Pages
             FCenter.SelectedIndexChanged += FCenter_SelectedIndexChanged;
 
             FranchiseFrame.Content = FCenter;
-            stackLayout.Children.Add(FranchiseFrame);
+            formGrid.Children.Add(FranchiseFrame);
 
             CCFrame = new Frame
             {
@@ -591,7 +591,7 @@ namespace ZalbeRio.Pages
             CCenter.SelectedIndexChanged += CCPicker_SelectedIndexChanged;
             CCenter.SetBinding(Picker.IsEnabledProperty, new Binding("IsCCPickerEnabled"));
             CCFrame.Content = CCenter;
-            stackLayout.Children.Add(CCFrame);
+            formGrid.Children.Add(CCFrame);
 
             CreateEmpButton = new Button
             {
@@ -604,7 +604,7 @@ namespace ZalbeRio.Pages
             };
             Grid.SetRow(CreateEmpButton, 11);
             CreateEmpButton.Clicked += GoToSignUp;
-            stackLayout.Children.Add(CreateEmpButton);
+            formGrid.Children.Add(CreateEmpButton);
 
             CancelEmpButton = new Button
             {
@@ -617,7 +617,7 @@ namespace ZalbeRio.Pages
             };
             Grid.SetRow(CancelEmpButton, 12);
             CancelEmpButton.Clicked += OnCancel;
-            stackLayout.Children.Add(CancelEmpButton);
+            formGrid.Children.Add(CancelEmpButton);
 
             // Go back to login page
             Gotosigninemp = new Label
@@ -626,16 +626,16 @@ namespace ZalbeRio.Pages
                 IsVisible = false
             };
             Grid.SetRow(Gotosigninemp, 13);
-            var FormattedText1 = new FormattedString();
-            FormattedText1.Spans.Add(new Span { Text = "Already have an account? " });
-            FormattedText1.Spans.Add(new Span { Text = "Go back.", TextColor = Color.FromRgba(0, 99, 0, 255) });
-            Gotosigninemp.FormattedText = FormattedText1;
+            var employeeSignInText = new FormattedString();
+            employeeSignInText.Spans.Add(new Span { Text = "Already have an account? " });
+            employeeSignInText.Spans.Add(new Span { Text = "Go back.", TextColor = Color.FromRgba(0, 99, 0, 255) });
+            Gotosigninemp.FormattedText = employeeSignInText;
 
-            var tapGestureRecognizer = new TapGestureRecognizer();
-            tapGestureRecognizer.Tapped += OnSignInTapped;
-            Gotosigninemp.GestureRecognizers.Add(tapGestureRecognizer);
+            var employeeSignInTap = new TapGestureRecognizer();
+            employeeSignInTap.Tapped += OnSignInTapped;
+            Gotosigninemp.GestureRecognizers.Add(employeeSignInTap);
 
-            stackLayout.Children.Add(Gotosigninemp);
+            formGrid.Children.Add(Gotosigninemp);
 
             activityIndicator = new ActivityIndicator
             {
@@ -650,11 +650,11 @@ namespace ZalbeRio.Pages
             activityIndicator.WidthRequest = 200; // Set the width you want
             activityIndicator.HeightRequest = 200; // Set the height you want
 
-            stackLayout.Children.Add(activityIndicator);
+            formGrid.Children.Add(activityIndicator);
 
             // Add layout and title to the page
 
-            frame.Content = stackLayout;
+            frame.Content = formGrid;
             grid.Children.Add(frame, 0, 1); // Column 0
             scrollView.Content = grid;
             this.Content = scrollView;

@@ -362,7 +362,7 @@ namespace ZalbeRio.Pages
 
                 // Address fields are filled with a fixed placeholder text because the form does
                 // not collect them. franId and ccId come from the selected centers.
-                EmployeeApplication ni = new EmployeeApplication()
+                EmployeeApplication application = new EmployeeApplication()
                 {
                     FranchiseId = franId,
                     CostCenterId = ccId,
@@ -380,7 +380,7 @@ namespace ZalbeRio.Pages
 
 
             
-            if (await apiService.SendNewEmployeeApplicationAsync(ni))
+            if (await apiService.SendNewEmployeeApplicationAsync(application))
             {                    
 
                  // This means both the account and the job application now exist.

@@ -303,9 +303,9 @@ namespace ZalbeRio.Pages
 
                 try
                 {
-                    var verificationPathTon = "<TWILIO_VERIFY_SERVICE_SID>";
+                    var verifyServiceSid = "<TWILIO_VERIFY_SERVICE_SID>";
                     var verification = await VerificationCheckResource.CreateAsync(
-                        pathServiceSid: verificationPathTon,
+                        pathServiceSid: verifyServiceSid,
                         code: verificationCode,
                         to: phoneNumber
                     );

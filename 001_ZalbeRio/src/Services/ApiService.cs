@@ -32,24 +32,24 @@ namespace ZalbeRio.Services
         {
             using var httpClient = new HttpClient();
 
-            bool response=false;
+            bool result=false;
 
             try
             {
                 var uri = new Uri(apiUri.TrimEnd('/') + "/" + "newsignup/employee/newapplication");
                 HttpContent httpContent = new StringContent(JsonConvert.SerializeObject(application), Encoding.UTF8, "application/json");
 
-                using var request = await httpClient.PostAsync(uri, httpContent);
+                using var response = await httpClient.PostAsync(uri, httpContent);
 
-                var jsonContent= await request.Content.ReadAsStringAsync();
+                var jsonContent= await response.Content.ReadAsStringAsync();
 
-                    response = JsonConvert.DeserializeObject<bool>(jsonContent);
+                result = JsonConvert.DeserializeObject<bool>(jsonContent);
 
-                return response;
+                return result;
             }
             catch (Exception)
             {
-                return response;
+                return result;
             }
         }
 
@@ -64,10 +64,10 @@ namespace ZalbeRio.Services
             httpClient.DefaultRequestHeaders.Add("Email", request.EmailAddress);
 
             var uri = new Uri(apiUri.TrimEnd('/') + "/" + "newsignup/customer/newapplication");
-            using var req= await httpClient.PutAsync(uri, new StringContent(JsonConvert.SerializeObject(request), Encoding.UTF8, "application/json"));
+            using var response= await httpClient.PutAsync(uri, new StringContent(JsonConvert.SerializeObject(request), Encoding.UTF8, "application/json"));
 
 
-            var jsonContent = await req.Content.ReadAsStringAsync();
+            var jsonContent = await response.Content.ReadAsStringAsync();
 
             var result = JsonConvert.DeserializeObject<bool>(jsonContent);
 
@@ -83,10 +83,10 @@ namespace ZalbeRio.Services
             var uri = new Uri(apiUri.TrimEnd('/') + "/" + $"newsignup/customer/isExisting?email={Uri.EscapeDataString(request.EmailAddress)}&customerNumber={request.CustomerNumber}");
             var req=new HttpRequestMessage(HttpMethod.Get, uri);
 
-            using var rp=await httpClient.SendAsync(req);
-            var res = await rp.Content.ReadAsStringAsync();
-            var response = JsonConvert.DeserializeObject<bool>(res);
-            return response;
+            using var response=await httpClient.SendAsync(req);
+            var jsonContent = await response.Content.ReadAsStringAsync();
+            var result = JsonConvert.DeserializeObject<bool>(jsonContent);
+            return result;
         }
                      
         public async Task<EmployeeSelfResponse> GetEmployeeSelf()
@@ -334,13 +334,13 @@ namespace ZalbeRio.Services
             return await SendAsync<HttpResponse>($"customers/orders/{orderId}/cancel", HttpMethod.Post);
         }
 
-        public async Task<HttpResponse> DisableAccount(Guid Id, bool Flag)
+        public async Task<HttpResponse> DisableAccount(Guid Id, bool isEmployee)
         {
-            // Flag picks the endpoint and is also sent as the status value. True always goes to
+            // isEmployee picks the endpoint and is also sent as the status value. True always goes to
             // the employee endpoint and false always goes to the customer endpoint, so an employee
             // can never be sent false from here.
-            if (Flag) return await SendAsync<HttpResponse>($"employees/SetEmpAccountStatus/{Id}/{Flag}", HttpMethod.Post);
-            return await SendAsync<HttpResponse>($"customers/SetCustAccountStatus/{Id}/{Flag}", HttpMethod.Post);
+            if (isEmployee) return await SendAsync<HttpResponse>($"employees/SetEmpAccountStatus/{Id}/{isEmployee}", HttpMethod.Post);
+            return await SendAsync<HttpResponse>($"customers/SetCustAccountStatus/{Id}/{isEmployee}", HttpMethod.Post);
         }
         public async Task<HttpResponse> AddToOrderAsync(Guid orderId, IEnumerable<WeeklyItems> weeklyItems)
         {
@@ -466,9 +466,9 @@ namespace ZalbeRio.Services
             {
                 var response = await SendAsync<CustomerSelfResponse>($"customers/GetCustStatus/{id}/{empstatus}", HttpMethod.Get, null, (string content, CustomerSelfResponse r) =>
                 {
-                    CustomerDetails employeeSelf = JsonConvert.DeserializeObject<CustomerDetails>(content);
+                    CustomerDetails customerDetails = JsonConvert.DeserializeObject<CustomerDetails>(content);
 
-                    r.Self = employeeSelf;
+                    r.Self = customerDetails;
                 });
                 bool result = response.Self?.IsDisabled ?? false ? true : false;
 
@@ -688,7 +688,7 @@ namespace ZalbeRio.Services
         /// A failing status is turned into an exception by EnsureSuccessStatusCode, then logged. The
         /// caller gets an empty HttpResponse on success, and one with its Error set on failure.
         /// </summary>
-        public async Task<HttpResponse> SignAndSubmitDocumentWithImages(ApplicantDocuments document, string one, string two)
+        public async Task<HttpResponse> SignAndSubmitDocumentWithImages(ApplicantDocuments document, string imageOne, string imageTwo)
         {
             var data = new HttpResponse();
 
@@ -703,8 +703,8 @@ namespace ZalbeRio.Services
                 // Add your content to the request
                 var multipartContent = new MultipartFormDataContent
                 {
-                    {new StringContent(one) , "ImageBase64"},
-                    {new StringContent(two) , "ImageBase64Two"},
+                    {new StringContent(imageOne) , "ImageBase64"},
+                    {new StringContent(imageTwo) , "ImageBase64Two"},
                     {new StringContent(document.Id) , "documentID"},
                     {new StringContent(FranchiseContact.EmployeeNumber) , "employeeID"},
                 };

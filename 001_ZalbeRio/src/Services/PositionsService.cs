@@ -13,7 +13,7 @@ namespace ZalbeRio.Services
         private readonly IApiService apiService;
         private readonly IAuthenticationService authenticationService;
 
-        private DateTime expirey;
+        private DateTime lastLoaded;
 
         public PositionsService(IAuthenticationService authenticationService , IApiService apiService)
         {
@@ -24,7 +24,7 @@ namespace ZalbeRio.Services
 
         public async Task<ObservableCollection<Position>> GetAsync()
         {
-            if (this.positions.Count == 0 || this.expirey.AddHours(1) < DateTime.UtcNow)
+            if (this.positions.Count == 0 || this.lastLoaded.AddHours(1) < DateTime.UtcNow)
             {
                 var positionsResponse = await this.apiService.GetPositionsAsync();
 
@@ -42,7 +42,7 @@ namespace ZalbeRio.Services
                     this.positions.Add(position);
                 }
 
-                this.expirey = DateTime.UtcNow;
+                this.lastLoaded = DateTime.UtcNow;
             }
 
             return this.positions;

@@ -67,13 +67,13 @@ namespace ZalbeRio.ViewModels
                 var list = new ObservableCollection<ApplicantDocuments>(applicantDocumentsResponse.DocumentList);
                 // Matching is by exact, case-sensitive name; only the first "Form I-9" is
                 // promoted, and any other entries with that name are dropped by the filter below.
-                var formI9List = list.FirstOrDefault(doc => doc.Name == "Form I-9");
-                if (formI9List != null)
+                var formI9 = list.FirstOrDefault(doc => doc.Name == "Form I-9");
+                if (formI9 != null)
                 {
                     // A fresh collection is assigned, so bound views get one property change
                     // instead of one change per item.
                     ApplicantDocumentsList = new ObservableCollection<ApplicantDocuments>();
-                    ApplicantDocumentsList.Insert(0, formI9List);
+                    ApplicantDocumentsList.Insert(0, formI9);
                     foreach (var item in list)
                     {
                         if (item.Name != "Form I-9")
@@ -101,11 +101,11 @@ namespace ZalbeRio.ViewModels
             try
             {
                 var list = new ObservableCollection<ApplicantDocuments>(applicantDocumentsResponse.DocumentList);
-                var formI9List = list.FirstOrDefault(doc => doc.Name == "Form I-9");
-                if (formI9List != null)
+                var formI9 = list.FirstOrDefault(doc => doc.Name == "Form I-9");
+                if (formI9 != null)
                 {
                     ApplicantDocumentsList = new ObservableCollection<ApplicantDocuments>();
-                    ApplicantDocumentsList.Insert(0, formI9List);
+                    ApplicantDocumentsList.Insert(0, formI9);
                     foreach (var item in list)
                     {
                         if (item.Name != "Form I-9")
@@ -132,8 +132,8 @@ namespace ZalbeRio.ViewModels
         /// </summary>
         public async Task<bool> LoadDocumentAsync(ApplicantDocuments data, bool isPDF = false)
         {
-            DocumentPage page2 = new DocumentPage(data);
-            await app.RootPage.Detail.Navigation.PushAsync(page2);
+            DocumentPage page = new DocumentPage(data);
+            await app.RootPage.Detail.Navigation.PushAsync(page);
             return true;
         }
         public async void BackToHome()

@@ -142,7 +142,7 @@ namespace ZalbeRio.ViewModels
 
                         // Counts only jobs not already shown; for example, 25 returned with 25
                         // already listed leaves 0, which means nothing new.
-                        int shiftsFromStart = response.JobOrders.Length;
+                        int newJobCount = response.JobOrders.Length;
 
                         foreach (var job in response.JobOrders)
                         {
@@ -152,7 +152,7 @@ namespace ZalbeRio.ViewModels
                             }
                             else
                             {
-                                shiftsFromStart--;
+                                newJobCount--;
                             }
                         }
 
@@ -161,7 +161,7 @@ namespace ZalbeRio.ViewModels
                         {
                             canShowMore = false;
                         }
-                        else if (shiftsFromStart == 0)
+                        else if (newJobCount == 0)
                         {
                             // A full page made only of duplicates: advance the cursor, nudging it
                             // by one minute when it would not move, so the next call returns

@@ -109,11 +109,11 @@ namespace ZalbeRio.ViewModels
                 DashboardCountCommond.ChangeCanExecute();
             }
         }
-        bool isnewdocassigned;
+        bool isNewDocAvailable;
         public bool IsNewDocAvailable
         {
-            get { return isnewdocassigned; }
-            set { isnewdocassigned = value;  OnPropertyChanged(nameof(IsNewDocAvailable)); }
+            get { return isNewDocAvailable; }
+            set { isNewDocAvailable = value;  OnPropertyChanged(nameof(IsNewDocAvailable)); }
         }
 
         public void DeleteClicked(object sender, EventArgs e)
@@ -284,14 +284,14 @@ namespace ZalbeRio.ViewModels
                 // Both driver calls in this command punch the next job's trip; with no next job
                 // there is none to punch.
                 if (NextJob == null) return;
-                Guid newId = NextJob.Id;
+                Guid jobId = NextJob.Id;
 
                 if (!isStartTrip)
                 {
                     await connectivityService.ExecuteIfConnected(async () =>
                     {
 
-                        var result = await apiService.DriverPunchOut(newId,0);
+                        var result = await apiService.DriverPunchOut(jobId,0);
                         if (result.HasErrors) return;
                         NextJob.DriverPunchoutTime = result.DateTime;
                         NextJob.DriverPunchedOut = true;
@@ -310,7 +310,7 @@ namespace ZalbeRio.ViewModels
                 {
                     await connectivityService.ExecuteIfConnected(async () =>
                     {
-                        var result = await apiService.DriverPunchIn(newId);
+                        var result = await apiService.DriverPunchIn(jobId);
                         if (result.HasErrors) return;
                         NextJob.DriverPuncInTime = result.DateTime;
                         NextJob.DriverPunchedIn = true;
@@ -684,103 +684,103 @@ namespace ZalbeRio.ViewModels
                         {
                             IsDriverApp = true;
 
-                            var nextJobs = response.JobOrders.Select(nextJobs => new JobOrderViewModel
+                            var nextJobs = response.JobOrders.Select(job => new JobOrderViewModel
                             {
-                                Id = new Guid(nextJobs.Idd),
-                                Idd = nextJobs.Idd,
-                                NeededOn = nextJobs.NeededOn,
-                                Driver_id = !string.IsNullOrEmpty(nextJobs.Driver_idd) ? new Guid(nextJobs.Driver_idd) : Guid.Empty,
-                                IsDriverApp = nextJobs.Driver_id != null && nextJobs.Driver_id != Guid.Empty && nextJobs.Driver_id == employeeID ? true : false,
-                                CustomerName = nextJobs.CustomerName,
-                                CustomerAddress1 = nextJobs.CustomerAddress1,
-                                CustomerAddress2 = nextJobs.CustomerAddress2,
-                                City = nextJobs.City,
-                                State = nextJobs.State,
-                                Zip = nextJobs.Zip,
-                                StartTime = nextJobs.StartTime,
-                                EndTime = nextJobs.EndTime,
-                                Break = nextJobs.Break.GetValueOrDefault(),
-                                ShiftStart = nextJobs.ShiftStart,
-                                ShiftEnd = nextJobs.ShiftEnd,
-                                Status = nextJobs.Status,
-                                Position = nextJobs.Position,
-                                EmployeeNotes = nextJobs.EmployeeNotes,
-                                CanBeConfirmed = nextJobs.CanBeConfirmed,
-                                PunchedIn = nextJobs.PunchedIn,
-                                PunchedOut = nextJobs.PunchedOut,
-                                DriverPunchedIn = nextJobs.DriverPunchedIn,
-                                DriverPunchedOut = nextJobs.DriverPunchedOut,
-                                EmployeeAddress = nextJobs.EmployeeAddress,
-                                EmployeeName = nextJobs.EmployeeName,
-                                EmployeeCity = nextJobs.EmployeeCity,
-                                EmployeeZip = nextJobs.EmployeeZip,
-                                DriverPunchoutTime = nextJobs.DriverPuncOutTime,
-                                DriverPuncInTime = nextJobs.DriverPuncInTime,
-                                BreakEntry = nextJobs.PunchedOut ? nextJobs.Break.GetValueOrDefault() : 0.5,
-                                IsCombineOrder = nextJobs.CombineItemList.Count > 0 ? true : false,
-                                CombineOrderCount = nextJobs.CombineItemList.Count,
-                                IsReturn = nextJobs.IsReturn,
+                                Id = new Guid(job.Idd),
+                                Idd = job.Idd,
+                                NeededOn = job.NeededOn,
+                                Driver_id = !string.IsNullOrEmpty(job.Driver_idd) ? new Guid(job.Driver_idd) : Guid.Empty,
+                                IsDriverApp = job.Driver_id != null && job.Driver_id != Guid.Empty && job.Driver_id == employeeID ? true : false,
+                                CustomerName = job.CustomerName,
+                                CustomerAddress1 = job.CustomerAddress1,
+                                CustomerAddress2 = job.CustomerAddress2,
+                                City = job.City,
+                                State = job.State,
+                                Zip = job.Zip,
+                                StartTime = job.StartTime,
+                                EndTime = job.EndTime,
+                                Break = job.Break.GetValueOrDefault(),
+                                ShiftStart = job.ShiftStart,
+                                ShiftEnd = job.ShiftEnd,
+                                Status = job.Status,
+                                Position = job.Position,
+                                EmployeeNotes = job.EmployeeNotes,
+                                CanBeConfirmed = job.CanBeConfirmed,
+                                PunchedIn = job.PunchedIn,
+                                PunchedOut = job.PunchedOut,
+                                DriverPunchedIn = job.DriverPunchedIn,
+                                DriverPunchedOut = job.DriverPunchedOut,
+                                EmployeeAddress = job.EmployeeAddress,
+                                EmployeeName = job.EmployeeName,
+                                EmployeeCity = job.EmployeeCity,
+                                EmployeeZip = job.EmployeeZip,
+                                DriverPunchoutTime = job.DriverPuncOutTime,
+                                DriverPuncInTime = job.DriverPuncInTime,
+                                BreakEntry = job.PunchedOut ? job.Break.GetValueOrDefault() : 0.5,
+                                IsCombineOrder = job.CombineItemList.Count > 0 ? true : false,
+                                CombineOrderCount = job.CombineItemList.Count,
+                                IsReturn = job.IsReturn,
 
-                                DriverReturnPunchedIn= nextJobs.DriverReturnPunchedIn,
-                                DriverReturnPunchedOut= nextJobs.DriverReturnPunchedOut,
-                                DriverReturnPuncInTime= nextJobs.DriverReturnPuncInTime,
-                                DriverReturnPunchoutTime= nextJobs.DriverReturnPuncOutTime,
+                                DriverReturnPunchedIn= job.DriverReturnPunchedIn,
+                                DriverReturnPunchedOut= job.DriverReturnPunchedOut,
+                                DriverReturnPuncInTime= job.DriverReturnPuncInTime,
+                                DriverReturnPunchoutTime= job.DriverReturnPuncOutTime,
 
-                                bgcolour= nextJobs.IsReturn ? (nextJobs.DriverReturnPunchedOut == false ? "White":"LightGray") : (nextJobs.DriverPunchedOut == false ? "White" :"LightGray"),
-                                EndText= nextJobs.IsReturn ? (nextJobs.DriverReturnPunchedOut == false ? "End Trip" : "Trip Ended") : (nextJobs.DriverPunchedOut == false ? "End Trip" : "Trip Ended"),
-                                EndbuttonColour= nextJobs.IsReturn ? (nextJobs.DriverReturnPunchedOut == false ? "Red" : "LightGray") : (nextJobs.DriverPunchedOut == false ? "Red" :"LightGray"),
-                                EndTextColour= nextJobs.IsReturn ? (nextJobs.DriverReturnPunchedOut == false ? "White" : "Green") : (nextJobs.DriverPunchedOut == false ? "White" : "Green"),
+                                bgcolour= job.IsReturn ? (job.DriverReturnPunchedOut == false ? "White":"LightGray") : (job.DriverPunchedOut == false ? "White" :"LightGray"),
+                                EndText= job.IsReturn ? (job.DriverReturnPunchedOut == false ? "End Trip" : "Trip Ended") : (job.DriverPunchedOut == false ? "End Trip" : "Trip Ended"),
+                                EndbuttonColour= job.IsReturn ? (job.DriverReturnPunchedOut == false ? "Red" : "LightGray") : (job.DriverPunchedOut == false ? "Red" :"LightGray"),
+                                EndTextColour= job.IsReturn ? (job.DriverReturnPunchedOut == false ? "White" : "Green") : (job.DriverPunchedOut == false ? "White" : "Green"),
 
-                                IsAutoCombine= nextJobs.IsAutoCombine,
-                                IsPickupAddress = nextJobs.IsPickupAddress,
-                                PickupAddress = nextJobs.PickupAddress,
-                                PickupAddressId = nextJobs.PickupAddressId,
-                                RetuenDriverId = nextJobs.RetuenDriverId,
-                                TripFrom = nextJobs.TripFrom,
-                                TripTo = nextJobs.TripTo,
-                                DriverNotesfrom = nextJobs.DriverNotesFrom,
-                                DriverNotesTo = nextJobs.DriverNotesTo,
-                                CombineOrderList = nextJobs.CombineItemList.Select(nextJobss => new JobOrderViewModel
+                                IsAutoCombine= job.IsAutoCombine,
+                                IsPickupAddress = job.IsPickupAddress,
+                                PickupAddress = job.PickupAddress,
+                                PickupAddressId = job.PickupAddressId,
+                                RetuenDriverId = job.RetuenDriverId,
+                                TripFrom = job.TripFrom,
+                                TripTo = job.TripTo,
+                                DriverNotesfrom = job.DriverNotesFrom,
+                                DriverNotesTo = job.DriverNotesTo,
+                                CombineOrderList = job.CombineItemList.Select(combinedJob => new JobOrderViewModel
                                 {
-                                    Id = new Guid(nextJobss.Idd),
-                                    Idd = nextJobss.Idd,
-                                    NeededOn = nextJobss.NeededOn,
-                                    Driver_id = !string.IsNullOrEmpty(nextJobss.Driver_idd) ? new Guid(nextJobss.Driver_idd) : Guid.Empty,
-                                    IsDriverApp = nextJobss.Driver_id != null && nextJobss.Driver_id != Guid.Empty && nextJobss.Driver_id == employeeID ? true : false,
-                                    CustomerName = nextJobss.CustomerName,
-                                    CustomerAddress1 = nextJobss.CustomerAddress1,
-                                    CustomerAddress2 = nextJobss.CustomerAddress2,
-                                    City = nextJobss.City,
-                                    State = nextJobss.State,
-                                    Zip = nextJobss.Zip,
-                                    StartTime = nextJobss.StartTime,
-                                    EndTime = nextJobss.EndTime,
-                                    Break = nextJobss.Break.GetValueOrDefault(),
-                                    ShiftStart = nextJobss.ShiftStart,
-                                    ShiftEnd = nextJobss.ShiftEnd,
-                                    Status = nextJobss.Status,
-                                    Position = nextJobss.Position,
-                                    EmployeeNotes = nextJobss.EmployeeNotes,
-                                    CanBeConfirmed = nextJobss.CanBeConfirmed,
-                                    PunchedIn = nextJobss.PunchedIn,
-                                    PunchedOut = nextJobss.PunchedOut,
-                                    DriverPunchedIn = nextJobss.DriverPunchedIn,
-                                    DriverPunchedOut = nextJobss.DriverPunchedOut,
-                                    EmployeeAddress = nextJobss.EmployeeAddress,
-                                    EmployeeName = nextJobss.EmployeeName,
-                                    EmployeeCity = nextJobss.EmployeeCity,
-                                    EmployeeZip = nextJobss.EmployeeZip,
-                                    DriverPunchoutTime = nextJobss.DriverPuncOutTime,
-                                    DriverPuncInTime = nextJobss.DriverPuncInTime,
-                                    TripFrom = nextJobss.TripFrom,
-                                    TripTo = nextJobss.TripTo,
-                                    DriverNotesfrom = nextJobss.DriverNotesFrom,
-                                    DriverNotesTo = nextJobss.DriverNotesTo,
-                                    bgcolour = nextJobss.IsReturn ? (nextJobss.DriverReturnPunchedOut == false ? "White" : "LightGray") : (nextJobss.DriverPunchedOut == false ? "White" : "LightGray"),
-                                    EndText = nextJobss.IsReturn ? (nextJobss.DriverReturnPunchedOut == false ? "End Trip" : "Trip Ended") : (nextJobss.DriverPunchedOut == false ? "End Trip" : "Trip Ended"),
-                                    EndbuttonColour = nextJobss.IsReturn ? (nextJobss.DriverReturnPunchedOut == false ? "Red" : "LightGray") : (nextJobss.DriverPunchedOut == false ? "Red" : "LightGray"),
-                                    EndTextColour = nextJobss.IsReturn ? (nextJobss.DriverReturnPunchedOut == false ? "White" : "Green") : (nextJobss.DriverPunchedOut == false ? "White" : "Green"),
-                                    BreakEntry = nextJobss.PunchedOut ? nextJobss.Break.GetValueOrDefault() : 0.5,
+                                    Id = new Guid(combinedJob.Idd),
+                                    Idd = combinedJob.Idd,
+                                    NeededOn = combinedJob.NeededOn,
+                                    Driver_id = !string.IsNullOrEmpty(combinedJob.Driver_idd) ? new Guid(combinedJob.Driver_idd) : Guid.Empty,
+                                    IsDriverApp = combinedJob.Driver_id != null && combinedJob.Driver_id != Guid.Empty && combinedJob.Driver_id == employeeID ? true : false,
+                                    CustomerName = combinedJob.CustomerName,
+                                    CustomerAddress1 = combinedJob.CustomerAddress1,
+                                    CustomerAddress2 = combinedJob.CustomerAddress2,
+                                    City = combinedJob.City,
+                                    State = combinedJob.State,
+                                    Zip = combinedJob.Zip,
+                                    StartTime = combinedJob.StartTime,
+                                    EndTime = combinedJob.EndTime,
+                                    Break = combinedJob.Break.GetValueOrDefault(),
+                                    ShiftStart = combinedJob.ShiftStart,
+                                    ShiftEnd = combinedJob.ShiftEnd,
+                                    Status = combinedJob.Status,
+                                    Position = combinedJob.Position,
+                                    EmployeeNotes = combinedJob.EmployeeNotes,
+                                    CanBeConfirmed = combinedJob.CanBeConfirmed,
+                                    PunchedIn = combinedJob.PunchedIn,
+                                    PunchedOut = combinedJob.PunchedOut,
+                                    DriverPunchedIn = combinedJob.DriverPunchedIn,
+                                    DriverPunchedOut = combinedJob.DriverPunchedOut,
+                                    EmployeeAddress = combinedJob.EmployeeAddress,
+                                    EmployeeName = combinedJob.EmployeeName,
+                                    EmployeeCity = combinedJob.EmployeeCity,
+                                    EmployeeZip = combinedJob.EmployeeZip,
+                                    DriverPunchoutTime = combinedJob.DriverPuncOutTime,
+                                    DriverPuncInTime = combinedJob.DriverPuncInTime,
+                                    TripFrom = combinedJob.TripFrom,
+                                    TripTo = combinedJob.TripTo,
+                                    DriverNotesfrom = combinedJob.DriverNotesFrom,
+                                    DriverNotesTo = combinedJob.DriverNotesTo,
+                                    bgcolour = combinedJob.IsReturn ? (combinedJob.DriverReturnPunchedOut == false ? "White" : "LightGray") : (combinedJob.DriverPunchedOut == false ? "White" : "LightGray"),
+                                    EndText = combinedJob.IsReturn ? (combinedJob.DriverReturnPunchedOut == false ? "End Trip" : "Trip Ended") : (combinedJob.DriverPunchedOut == false ? "End Trip" : "Trip Ended"),
+                                    EndbuttonColour = combinedJob.IsReturn ? (combinedJob.DriverReturnPunchedOut == false ? "Red" : "LightGray") : (combinedJob.DriverPunchedOut == false ? "Red" : "LightGray"),
+                                    EndTextColour = combinedJob.IsReturn ? (combinedJob.DriverReturnPunchedOut == false ? "White" : "Green") : (combinedJob.DriverPunchedOut == false ? "White" : "Green"),
+                                    BreakEntry = combinedJob.PunchedOut ? combinedJob.Break.GetValueOrDefault() : 0.5,
 
 
                                 }).ToList(),
@@ -831,94 +831,94 @@ namespace ZalbeRio.ViewModels
                 {
                     IsDriverApp = true;
 
-                    var nextJobs = response.JobOrders.Select(nextJobs => new JobOrderViewModel
+                    var nextJobs = response.JobOrders.Select(job => new JobOrderViewModel
                     {
-                        Id = new Guid(nextJobs.Idd),
-                        Idd = nextJobs.Idd,
-                        NeededOn = nextJobs.NeededOn,
-                        Driver_id = !string.IsNullOrEmpty(nextJobs.Driver_idd) ? new Guid(nextJobs.Driver_idd) : Guid.Empty,
-                        IsDriverApp = nextJobs.Driver_id != null && nextJobs.Driver_id != Guid.Empty && nextJobs.Driver_id == employeeID ? true : false,
-                        CustomerName = nextJobs.CustomerName,
-                        CustomerAddress1 = nextJobs.CustomerAddress1,
-                        CustomerAddress2 = nextJobs.CustomerAddress2,
-                        City = nextJobs.City,
-                        State = nextJobs.State,
-                        Zip = nextJobs.Zip,
-                        StartTime = nextJobs.StartTime,
-                        EndTime = nextJobs.EndTime,
-                        Break = nextJobs.Break.GetValueOrDefault(),
-                        ShiftStart = nextJobs.ShiftStart,
-                        ShiftEnd = nextJobs.ShiftEnd,
-                        Status = nextJobs.Status,
-                        Position = nextJobs.Position,
-                        EmployeeNotes = nextJobs.EmployeeNotes,
-                        CanBeConfirmed = nextJobs.CanBeConfirmed,
-                        PunchedIn = nextJobs.PunchedIn,
-                        PunchedOut = nextJobs.PunchedOut,
-                        DriverPunchedIn = nextJobs.DriverPunchedIn,
-                        DriverPunchedOut = nextJobs.DriverPunchedOut,
-                        EmployeeAddress = nextJobs.EmployeeAddress,
-                        EmployeeName = nextJobs.EmployeeName,
-                        EmployeeCity = nextJobs.EmployeeCity,
-                        EmployeeZip = nextJobs.EmployeeZip,
-                        DriverPunchoutTime = nextJobs.DriverPuncOutTime,
-                        DriverPuncInTime = nextJobs.DriverPuncInTime,
-                        BreakEntry = nextJobs.PunchedOut ? nextJobs.Break.GetValueOrDefault() : 0.5,
-                        IsCombineOrder = nextJobs.CombineItemList.Count > 0 ? true : false,
-                        IsReturn = nextJobs.IsReturn,
+                        Id = new Guid(job.Idd),
+                        Idd = job.Idd,
+                        NeededOn = job.NeededOn,
+                        Driver_id = !string.IsNullOrEmpty(job.Driver_idd) ? new Guid(job.Driver_idd) : Guid.Empty,
+                        IsDriverApp = job.Driver_id != null && job.Driver_id != Guid.Empty && job.Driver_id == employeeID ? true : false,
+                        CustomerName = job.CustomerName,
+                        CustomerAddress1 = job.CustomerAddress1,
+                        CustomerAddress2 = job.CustomerAddress2,
+                        City = job.City,
+                        State = job.State,
+                        Zip = job.Zip,
+                        StartTime = job.StartTime,
+                        EndTime = job.EndTime,
+                        Break = job.Break.GetValueOrDefault(),
+                        ShiftStart = job.ShiftStart,
+                        ShiftEnd = job.ShiftEnd,
+                        Status = job.Status,
+                        Position = job.Position,
+                        EmployeeNotes = job.EmployeeNotes,
+                        CanBeConfirmed = job.CanBeConfirmed,
+                        PunchedIn = job.PunchedIn,
+                        PunchedOut = job.PunchedOut,
+                        DriverPunchedIn = job.DriverPunchedIn,
+                        DriverPunchedOut = job.DriverPunchedOut,
+                        EmployeeAddress = job.EmployeeAddress,
+                        EmployeeName = job.EmployeeName,
+                        EmployeeCity = job.EmployeeCity,
+                        EmployeeZip = job.EmployeeZip,
+                        DriverPunchoutTime = job.DriverPuncOutTime,
+                        DriverPuncInTime = job.DriverPuncInTime,
+                        BreakEntry = job.PunchedOut ? job.Break.GetValueOrDefault() : 0.5,
+                        IsCombineOrder = job.CombineItemList.Count > 0 ? true : false,
+                        IsReturn = job.IsReturn,
 
-                        DriverReturnPunchedIn = nextJobs.DriverReturnPunchedIn,
-                        DriverReturnPunchedOut = nextJobs.DriverReturnPunchedOut,
-                        DriverReturnPuncInTime = nextJobs.DriverReturnPuncInTime,
-                        DriverReturnPunchoutTime = nextJobs.DriverReturnPuncOutTime,
+                        DriverReturnPunchedIn = job.DriverReturnPunchedIn,
+                        DriverReturnPunchedOut = job.DriverReturnPunchedOut,
+                        DriverReturnPuncInTime = job.DriverReturnPuncInTime,
+                        DriverReturnPunchoutTime = job.DriverReturnPuncOutTime,
 
-                        bgcolour = nextJobs.IsReturn ? (nextJobs.DriverReturnPunchedOut == false ? "White" : "LightGray") : (nextJobs.DriverPunchedOut == false ? "White" : "LightGray"),
-                        EndText = nextJobs.IsReturn ? (nextJobs.DriverReturnPunchedOut == false ? "End Trip" : "Trip Ended") : (nextJobs.DriverPunchedOut == false ? "End Trip" : "Trip Ended"),
-                        EndbuttonColour = nextJobs.IsReturn ? (nextJobs.DriverReturnPunchedOut == false ? "Red" : "LightGray") : (nextJobs.DriverPunchedOut == false ? "Red" : "LightGray"),
-                        EndTextColour = nextJobs.IsReturn ? (nextJobs.DriverReturnPunchedOut == false ? "White" : "Green") : (nextJobs.DriverPunchedOut == false ? "White" : "Green"),
+                        bgcolour = job.IsReturn ? (job.DriverReturnPunchedOut == false ? "White" : "LightGray") : (job.DriverPunchedOut == false ? "White" : "LightGray"),
+                        EndText = job.IsReturn ? (job.DriverReturnPunchedOut == false ? "End Trip" : "Trip Ended") : (job.DriverPunchedOut == false ? "End Trip" : "Trip Ended"),
+                        EndbuttonColour = job.IsReturn ? (job.DriverReturnPunchedOut == false ? "Red" : "LightGray") : (job.DriverPunchedOut == false ? "Red" : "LightGray"),
+                        EndTextColour = job.IsReturn ? (job.DriverReturnPunchedOut == false ? "White" : "Green") : (job.DriverPunchedOut == false ? "White" : "Green"),
 
-                        IsAutoCombine = nextJobs.IsAutoCombine,
-                        IsPickupAddress = nextJobs.IsPickupAddress,
-                        PickupAddress = nextJobs.PickupAddress,
-                        PickupAddressId = nextJobs.PickupAddressId,
-                        RetuenDriverId = nextJobs.RetuenDriverId,
-                        TripFrom = nextJobs.TripFrom,
-                        TripTo = nextJobs.TripTo,
-                        DriverNotesfrom = nextJobs.DriverNotesFrom,
-                        DriverNotesTo = nextJobs.DriverNotesTo,
-                        CombineOrderList = nextJobs.CombineItemList.Select(nextJobss => new JobOrderViewModel
+                        IsAutoCombine = job.IsAutoCombine,
+                        IsPickupAddress = job.IsPickupAddress,
+                        PickupAddress = job.PickupAddress,
+                        PickupAddressId = job.PickupAddressId,
+                        RetuenDriverId = job.RetuenDriverId,
+                        TripFrom = job.TripFrom,
+                        TripTo = job.TripTo,
+                        DriverNotesfrom = job.DriverNotesFrom,
+                        DriverNotesTo = job.DriverNotesTo,
+                        CombineOrderList = job.CombineItemList.Select(combinedJob => new JobOrderViewModel
                         {
-                            Id = new Guid(nextJobss.Idd),
-                            Idd = nextJobss.Idd,
-                            NeededOn = nextJobss.NeededOn,
-                            Driver_id = !string.IsNullOrEmpty(nextJobss.Driver_idd) ? new Guid(nextJobss.Driver_idd) : Guid.Empty,
-                            IsDriverApp = nextJobss.Driver_id != null && nextJobss.Driver_id != Guid.Empty && nextJobss.Driver_id == employeeID ? true : false,
-                            CustomerName = nextJobss.CustomerName,
-                            CustomerAddress1 = nextJobss.CustomerAddress1,
-                            CustomerAddress2 = nextJobss.CustomerAddress2,
-                            City = nextJobss.City,
-                            State = nextJobss.State,
-                            Zip = nextJobss.Zip,
-                            StartTime = nextJobss.StartTime,
-                            EndTime = nextJobss.EndTime,
-                            Break = nextJobss.Break.GetValueOrDefault(),
-                            ShiftStart = nextJobss.ShiftStart,
-                            ShiftEnd = nextJobss.ShiftEnd,
-                            Status = nextJobss.Status,
-                            Position = nextJobss.Position,
-                            EmployeeNotes = nextJobss.EmployeeNotes,
-                            CanBeConfirmed = nextJobss.CanBeConfirmed,
-                            PunchedIn = nextJobss.PunchedIn,
-                            PunchedOut = nextJobss.PunchedOut,
-                            DriverPunchedIn = nextJobss.DriverPunchedIn,
-                            DriverPunchedOut = nextJobss.DriverPunchedOut,
-                            EmployeeAddress = nextJobss.EmployeeAddress,
-                            EmployeeName = nextJobss.EmployeeName,
-                            EmployeeCity = nextJobss.EmployeeCity,
-                            EmployeeZip = nextJobss.EmployeeZip,
-                            DriverPunchoutTime = nextJobss.DriverPuncOutTime,
-                            DriverPuncInTime = nextJobss.DriverPuncInTime,
-                            BreakEntry = nextJobss.PunchedOut ? nextJobss.Break.GetValueOrDefault() : 0.5,
+                            Id = new Guid(combinedJob.Idd),
+                            Idd = combinedJob.Idd,
+                            NeededOn = combinedJob.NeededOn,
+                            Driver_id = !string.IsNullOrEmpty(combinedJob.Driver_idd) ? new Guid(combinedJob.Driver_idd) : Guid.Empty,
+                            IsDriverApp = combinedJob.Driver_id != null && combinedJob.Driver_id != Guid.Empty && combinedJob.Driver_id == employeeID ? true : false,
+                            CustomerName = combinedJob.CustomerName,
+                            CustomerAddress1 = combinedJob.CustomerAddress1,
+                            CustomerAddress2 = combinedJob.CustomerAddress2,
+                            City = combinedJob.City,
+                            State = combinedJob.State,
+                            Zip = combinedJob.Zip,
+                            StartTime = combinedJob.StartTime,
+                            EndTime = combinedJob.EndTime,
+                            Break = combinedJob.Break.GetValueOrDefault(),
+                            ShiftStart = combinedJob.ShiftStart,
+                            ShiftEnd = combinedJob.ShiftEnd,
+                            Status = combinedJob.Status,
+                            Position = combinedJob.Position,
+                            EmployeeNotes = combinedJob.EmployeeNotes,
+                            CanBeConfirmed = combinedJob.CanBeConfirmed,
+                            PunchedIn = combinedJob.PunchedIn,
+                            PunchedOut = combinedJob.PunchedOut,
+                            DriverPunchedIn = combinedJob.DriverPunchedIn,
+                            DriverPunchedOut = combinedJob.DriverPunchedOut,
+                            EmployeeAddress = combinedJob.EmployeeAddress,
+                            EmployeeName = combinedJob.EmployeeName,
+                            EmployeeCity = combinedJob.EmployeeCity,
+                            EmployeeZip = combinedJob.EmployeeZip,
+                            DriverPunchoutTime = combinedJob.DriverPuncOutTime,
+                            DriverPuncInTime = combinedJob.DriverPuncInTime,
+                            BreakEntry = combinedJob.PunchedOut ? combinedJob.Break.GetValueOrDefault() : 0.5,
                         }).ToList(),
 
 
@@ -1060,15 +1060,15 @@ namespace ZalbeRio.ViewModels
                 if (customerPosition != default(Xamarin.Forms.Maps.Position))
                 {
                     checkedAtLeastOneSite = true;
-                    // The result must be 0.5 miles or less, despite the variable name. The
+                    // The result must be 0.5 miles or less. The
                     // arguments are passed longitude first, then latitude, for both points.
-                    var withinMile = LocationUtils.MilesBetweenLocations(
+                    var withinHalfMile = LocationUtils.MilesBetweenLocations(
                         customerPosition.Longitude,
                         customerPosition.Latitude,
                         currentPosition.Longitude,
                         currentPosition.Latitude
                      ) <= 0.5;
-                    if (withinMile)
+                    if (withinHalfMile)
                     {
                         return true;
                     }
@@ -1337,9 +1337,9 @@ namespace ZalbeRio.ViewModels
             {
                 // Matching on both Id and IsReturn picks the outbound or return copy of a job,
                 // since both share the same Id.
-                var listObject = nextJobOriginalDataList.Where(x => x.Id == Id && x.IsReturn == returntrip).FirstOrDefault();
+                var jobOrder = nextJobOriginalDataList.Where(x => x.Id == Id && x.IsReturn == returntrip).FirstOrDefault();
                 var isLocationPermissionGranted = await JobOrderDetailsPage.CheckPermissionsAsync();
-                var page = new JobOrderDetailsPage(listObject, isLocationPermissionGranted, true);
+                var page = new JobOrderDetailsPage(jobOrder, isLocationPermissionGranted, true);
                 await app.RootPage.Detail.Navigation.PushAsync(page);
             }
         }

@@ -20,7 +20,7 @@ namespace ZalbeRio.ViewModels
         readonly IApiService apiService;
         readonly IIdentityService identityService;
         readonly IConnectivityService connectivityService;
-        private bool isDriver;
+        private bool isEmployee;
 
         public ProfileResponse ProfileView { get; private set; } = new ProfileResponse();
 
@@ -57,8 +57,8 @@ namespace ZalbeRio.ViewModels
             var id = identityService.Id;
             // The employee flag is read again on every load, so it follows the identity current at
             // call time.
-            isDriver = identityService.IsEmployee;
-            return await apiService.GetProfileDetailsAsync(id, isDriver);
+            isEmployee = identityService.IsEmployee;
+            return await apiService.GetProfileDetailsAsync(id, isEmployee);
         }
 
         public async Task UpdateProfile(ProfileResponse model)

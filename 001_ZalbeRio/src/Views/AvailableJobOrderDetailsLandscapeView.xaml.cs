@@ -35,16 +35,16 @@ namespace ZalbeRio.Views
         {
             if (pin != null)
             {
-                Position oldPosition = pin.Position;
+                Position pinPosition = pin.Position;
 
                 CustomerMap.Pins.Clear();
                 CustomerMap.Pins.Add(pin);
 
                 // A pin at the default (0,0) position is still shown, but the map keeps the region
                 // set earlier.
-                if (oldPosition != default(Position))
+                if (pinPosition != default(Position))
                 {
-                    CustomerMap.MoveToRegion(MapSpan.FromCenterAndRadius(oldPosition, Distance.FromMiles(1.0)));
+                    CustomerMap.MoveToRegion(MapSpan.FromCenterAndRadius(pinPosition, Distance.FromMiles(1.0)));
                 }
             }
         }

@@ -70,19 +70,19 @@ namespace ZalbeRio.Views
             }
         }
 
-        public void SetTwoPins(Pin pin, Pin pin1, List<MultiPinViewModel> pinList)
+        public void SetTwoPins(Pin pin, Pin employeePin, List<MultiPinViewModel> pinList)
         {
             if (pin != null)
             {
 
 
                 var currentPosition = pin.Position;
-                var currentPosition2 = pin1.Position;
+                var currentPosition2 = employeePin.Position;
 
 
                 CustomerMap.Pins.Clear();
                 CustomerMap.Pins.Add(pin);
-                CustomerMap.Pins.Add(pin1);
+                CustomerMap.Pins.Add(employeePin);
                 if (pinList.Count > 0)
                 {
                     foreach (var p in pinList)
@@ -157,13 +157,13 @@ namespace ZalbeRio.Views
         {
             var button = ((Button)sender);
             // CommandParameter must hold a Guid string, or the Guid constructor throws.
-            var Ids = new Guid(Convert.ToString(button.CommandParameter));
+            var id = new Guid(Convert.ToString(button.CommandParameter));
 
             if (jobOrderDetailModel != null)
             {
                 // In PinList, type 1 marks pickup entries and type 2 marks drop-off entries. Only
                 // the first match for this Id is used.
-                var pickup = jobOrderDetailModel.PinList.Where(x => x.Id == Ids && x.type == 1).FirstOrDefault();
+                var pickup = jobOrderDetailModel.PinList.Where(x => x.Id == id && x.type == 1).FirstOrDefault();
 
                 if (pickup != null)
                 {
@@ -177,11 +177,11 @@ namespace ZalbeRio.Views
         public async void getDropOffDirections(object sender, EventArgs e)
         {
             var button = ((Button)sender);
-            var Ids = new Guid(Convert.ToString(button.CommandParameter));
+            var id = new Guid(Convert.ToString(button.CommandParameter));
 
             if (jobOrderDetailModel != null)
             {
-                var dropOff = jobOrderDetailModel.PinList.Where(x => x.Id == Ids && x.type == 2).FirstOrDefault();
+                var dropOff = jobOrderDetailModel.PinList.Where(x => x.Id == id && x.type == 2).FirstOrDefault();
 
                 if (dropOff != null)
                 {
@@ -194,14 +194,14 @@ namespace ZalbeRio.Views
         public async void getRouteDirections(object sender, EventArgs e)
         {
             var button = ((Button)sender);
-            var Ids = new Guid(Convert.ToString(button.CommandParameter));
+            var id = new Guid(Convert.ToString(button.CommandParameter));
 
             if (jobOrderDetailModel != null)
             {
                 // The route opens only when this Id has both a pickup entry and a drop-off entry.
-                var pickup = jobOrderDetailModel.PinList.Where(x => x.Id == Ids && x.type == 1).FirstOrDefault();
+                var pickup = jobOrderDetailModel.PinList.Where(x => x.Id == id && x.type == 1).FirstOrDefault();
 
-                var dropOff = jobOrderDetailModel.PinList.Where(x => x.Id == Ids && x.type == 2).FirstOrDefault();
+                var dropOff = jobOrderDetailModel.PinList.Where(x => x.Id == id && x.type == 2).FirstOrDefault();
 
                 if (pickup != null && dropOff != null)
                 {

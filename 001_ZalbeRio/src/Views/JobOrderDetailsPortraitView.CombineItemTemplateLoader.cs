@@ -5,7 +5,7 @@ namespace ZalbeRio.Views
 {
     public partial class JobOrderDetailsPortraitView : ContentView
     {
-        private sealed partial class CombineItemTemplate
+        private sealed partial class CombineItemTemplateLoader
         {
             internal object[] parentValues;
             internal JobOrderDetailsPortraitView root;

@@ -14,7 +14,7 @@ namespace ZalbeRio.Views
     {
         private Map CustomerMap;
         /// <summary>
-        /// Also handed to CombineItemTemplate through parentValues.
+        /// Also handed to CombineItemTemplateLoader through parentValues.
         /// </summary>
         private ListView ArbeitsEinträgeList;
 
@@ -263,11 +263,11 @@ namespace ZalbeRio.Views
             ArbeitsEinträgeList = new ListView { HasUnevenRows = true, IsPullToRefreshEnabled = true, SeparatorColor = accentColor };
             ArbeitsEinträgeList.SetBinding(ListView.ItemsSourceProperty, new Binding("JobOrder.CombineItemList"));
 
-            var combineItemTemplate = new CombineItemTemplate();
-            var itemTemplate = new DataTemplate(combineItemTemplate.LoadDataTemplate);
-            combineItemTemplate.parentValues = new object[] { itemTemplate, ArbeitsEinträgeList, combineLayout, driverLayout, contentLayout, scrollView, rootLayout, this };
-            combineItemTemplate.root = this;
-            ArbeitsEinträgeList.ItemTemplate = itemTemplate;
+            var templateLoader = new CombineItemTemplateLoader();
+            var combineItemTemplate = new DataTemplate(templateLoader.LoadDataTemplate);
+            templateLoader.parentValues = new object[] { combineItemTemplate, ArbeitsEinträgeList, combineLayout, driverLayout, contentLayout, scrollView, rootLayout, this };
+            templateLoader.root = this;
+            ArbeitsEinträgeList.ItemTemplate = combineItemTemplate;
 
             combineLayout.Children.Add(ArbeitsEinträgeList);
             driverLayout.Children.Add(combineLayout);

@@ -54,15 +54,15 @@ namespace ZalbeRio.Views
             }
         }
 
-        public void SetTwoPins(Pin pin, Pin pin1, List<MultiPinViewModel> pinList)
+        public void SetTwoPins(Pin pin, Pin employeePin, List<MultiPinViewModel> pinList)
         {
             if (pin != null)
             {
                 Position mylocation = pin.Position;
-                Position pickuplocation = pin1.Position;
+                Position pickuplocation = employeePin.Position;
                 CustomerMap.Pins.Clear();
                 CustomerMap.Pins.Add(pin);
-                CustomerMap.Pins.Add(pin1);
+                CustomerMap.Pins.Add(employeePin);
                 if (pinList.Count > 0)
                 {
                     foreach (MultiPinViewModel p in pinList)
@@ -123,10 +123,10 @@ namespace ZalbeRio.Views
             {
                 // Type 1 entries are pickups and type 2 are drop-offs. If several entries match,
                 // the first one wins.
-                MultiPinViewModel leadPin = jobOrderDetailModel.PinList.Where(x => x.Id == commandParameterValue && x.type == 1).FirstOrDefault();
-                if(leadPin != null)
+                MultiPinViewModel pickupPin = jobOrderDetailModel.PinList.Where(x => x.Id == commandParameterValue && x.type == 1).FirstOrDefault();
+                if(pickupPin != null)
                 {
-                    Pin locationpin = leadPin.Pin;
+                    Pin locationpin = pickupPin.Pin;
                     await Xamarin.Essentials.Map.OpenAsync(locationpin.Position.Latitude, locationpin.Position.Longitude, new MapLaunchOptions { NavigationMode = NavigationMode.Driving, Name = "Pickup Locations" });
                 }
             }
@@ -138,10 +138,10 @@ namespace ZalbeRio.Views
             Guid commandParameterValue = new Guid(Convert.ToString(button.CommandParameter));
             if (jobOrderDetailModel != null)
             {
-                MultiPinViewModel leadPin = jobOrderDetailModel.PinList.Where(x => x.Id == commandParameterValue && x.type == 2).FirstOrDefault();
-                if (leadPin != null)
+                MultiPinViewModel dropPin = jobOrderDetailModel.PinList.Where(x => x.Id == commandParameterValue && x.type == 2).FirstOrDefault();
+                if (dropPin != null)
                 {
-                    Pin locationpin = leadPin.Pin;
+                    Pin locationpin = dropPin.Pin;
                     await Xamarin.Essentials.Map.OpenAsync(locationpin.Position.Latitude, locationpin.Position.Longitude, new MapLaunchOptions { NavigationMode = NavigationMode.Driving, Name = "DropOff Locations" });
                 }
             }
@@ -153,13 +153,13 @@ namespace ZalbeRio.Views
             Guid commandParameterValue = new Guid(Convert.ToString(button.CommandParameter));
             if(jobOrderDetailModel != null)
             {
-                MultiPinViewModel leadPin = jobOrderDetailModel.PinList.Where(x => x.Id == commandParameterValue && x.type == 1).FirstOrDefault();
+                MultiPinViewModel pickupPin = jobOrderDetailModel.PinList.Where(x => x.Id == commandParameterValue && x.type == 1).FirstOrDefault();
                 // A pickup and its drop-off share the same Id, so the route opens only when both
                 // entries exist.
                 MultiPinViewModel dropPin = jobOrderDetailModel.PinList.Where(x => x.Id == commandParameterValue && x.type == 2).FirstOrDefault();
-                if (leadPin != null && dropPin != null)
+                if (pickupPin != null && dropPin != null)
                 {
-                    Pin pickup = leadPin.Pin;
+                    Pin pickup = pickupPin.Pin;
                     Pin dropoff = dropPin.Pin;
                     // The route runs from the pickup stop to the drop-off stop.
                     Launcher.OpenAsync("http://maps.google.com/?daddr=" + dropoff.Position.Latitude.ToString(CultureInfo.InvariantCulture) + "," + dropoff.Position.Longitude.ToString(CultureInfo.InvariantCulture)
