@@ -15,13 +15,6 @@ using Xamarin.Forms.Xaml;
 
 namespace ZalbeRio.Pages
 {
-    public abstract class AvailableJobListPageXaml : ModelBoundContentPage<AvailableJobListViewModel>
-    {
-        public AvailableJobListPageXaml()
-        {
-        }
-    }
-
     public abstract class AvailableJobOrderDetailsPageXaml : ModelBoundContentPage<AvailableJobOrderDetailsViewModel>
     {
     }

@@ -95,8 +95,4 @@ namespace ZalbeRio.Pages
             BackgroundColor = Color.FromHex("#009900");
         }
     }
-
-    public abstract class NewHomePageXaml : ModelBoundContentPage<HomeViewModel>
-    {
-    }
 }
