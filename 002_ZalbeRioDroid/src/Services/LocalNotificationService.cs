@@ -33,10 +33,10 @@ namespace ZalbeRio.Droid.Services
 
             // The id is the order number, so each order gets its own notification and a repeat for
             // the same order replaces it. Example: OrderNo 4711 gives id 4711; a value outside the
-            // int range or a non-numeric value throws. It is also the request code, so each order's
+            // int range throws. It is also the request code, so each order's
             // pending intent keeps its own extras instead of taking those of the latest one.
-            int nofifyId = Convert.ToInt32(orderFullfillment.OrderNo.ToString());
-            PendingIntent pendingIntent = PendingIntent.GetActivity(Application.Context, nofifyId, intent, PendingIntentFlags.UpdateCurrent);
+            int notifyId = Convert.ToInt32(orderFullfillment.OrderNo);
+            PendingIntent pendingIntent = PendingIntent.GetActivity(Application.Context, notifyId, intent, PendingIntentFlags.UpdateCurrent);
             var notification = new NotificationCompat.Builder(Application.Context, "snapMiscChannel")
                                     .SetContentIntent(pendingIntent)
                                     .SetContentTitle(TextResources.ZalbeRio)
@@ -49,7 +49,7 @@ namespace ZalbeRio.Droid.Services
             notification.Flags = NotificationFlags.AutoCancel;
 
             var notificationManager = Application.Context.GetSystemService(Context.NotificationService) as NotificationManager;
-            notificationManager.Notify(nofifyId, notification);
+            notificationManager.Notify(notifyId, notification);
         }
     }
 }
