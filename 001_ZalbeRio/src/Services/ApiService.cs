@@ -336,9 +336,9 @@ namespace ZalbeRio.Services
 
         public async Task<HttpResponse> DisableAccount(Guid Id, bool isEmployee)
         {
-            // isEmployee picks the endpoint and is also sent as the status value. True always goes to
-            // the employee endpoint and false always goes to the customer endpoint, so an employee
-            // can never be sent false from here.
+            // isEmployee picks the endpoint and is also sent as the status value. True always goes
+            // to the employee endpoint and false always goes to the customer endpoint, so an
+            // employee can never be sent false from here.
             if (isEmployee) return await SendAsync<HttpResponse>($"employees/SetEmpAccountStatus/{Id}/{isEmployee}", HttpMethod.Post);
             return await SendAsync<HttpResponse>($"customers/SetCustAccountStatus/{Id}/{isEmployee}", HttpMethod.Post);
         }
